@@ -1,0 +1,129 @@
+using UnityEngine;
+
+/// <summary>
+/// Full-screen variant that loads a shared "PureVoronoi" material from Resources and draws only in
+/// OnRenderObject.
+/// </summary>
+public class VoronoiControllerFullscreen : MonoBehaviour {
+    
+    float rotDeltaX;
+    float rotDeltaY;
+    private Material bgMaterial;
+    Mesh bgMesh;
+    Texture2D bgMask;
+
+    Texture2D displMap;
+    float zoom = 2.0f;
+    
+    void Start () {
+        // A resource material is shared, so hotkey changes persist on the asset and affect every
+        // user of it.
+        bgMaterial = Resources.Load("PureVoronoi", typeof(Material)) as Material;
+        if (bgMaterial == null)
+        {
+            Debug.LogError("Can't locate background material in /Resources folder");
+        }
+        
+        if(bgMesh == null)
+        {
+            bgMesh = new Mesh();
+            bgMesh.name = "bg_mesh";
+            // One oversized triangle spanning -1 to 3 covers the whole -1..1 screen with no seam.
+            bgMesh.vertices = new Vector3[3] {
+                new Vector3(-1,-1, 0.5f),
+                new Vector3( 3,-1, 0.5f),
+                new Vector3(-1, 3, 0.5f)
+            };
+            bgMesh.SetIndices(new int[] {0,1,2}, MeshTopology.Triangles, 0);
+        }
+        if(displMap == null)
+        {
+            // Loaded once and reassigned to _DisplMap every draw.
+            displMap = Resources.Load("b1_base") as Texture2D;
+        }
+    }
+    void Update () {
+        // Dumb key mapping
+        if(Input.GetKey(KeyCode.F1)) {
+            // No null check in the F-key branches, so a failed load makes these throw.
+            bgMaterial.SetFloat("_ShowVoronoi", 0.0f);
+        } else if(Input.GetKey(KeyCode.F2)) {
+            bgMaterial.SetFloat("_ShowVoronoi", 0.15f);
+        } else if(Input.GetKey(KeyCode.F3)) {
+            bgMaterial.SetFloat("_ShowVoronoi", 0.25f);
+        } else if(Input.GetKey(KeyCode.F4)) {
+            bgMaterial.SetFloat("_ShowVoronoi", 0.35f);
+        } else if(Input.GetKey(KeyCode.F5)) {
+            bgMaterial.SetFloat("_ShowVoronoi", 0.45f);
+        } else if(Input.GetKey(KeyCode.F6)) {
+            bgMaterial.SetFloat("_ShowVoronoi", 0.55f);
+        }// Crazy Shader Override - Turn on animation and add lots of noise and color parameters
+        else if(Input.GetKeyDown(KeyCode.G) && Input.GetKey(KeyCode.LeftControl)) {
+           if(bgMaterial != null) {
+             bgMaterial.SetFloat("_ShowVoronoi", 0.6f);
+             bgMaterial.SetFloat("_Animate", Random.Range(-2.5f,2.5f));
+             bgMaterial.SetFloat("_V0ParallaxStrength", Random.Range(0.0f,16.0f));
+             bgMaterial.SetFloat("_V1ParallaxStrength", Random.Range(0.0f,16.0f));
+             bgMaterial.SetFloat("_V2ParallaxStrength", Random.Range(0.0f,16.0f));
+             bgMaterial.SetFloat("_V3ParallaxStrength", Random.Range(0.0f,16.0f));
+             bgMaterial.SetFloat("_V4ParallaxStrength", Random.Range(0.0f,16.0f));
+
+             bgMaterial.SetFloat("_V0Scale", Random.Range(-10.0f,10.0f));
+             bgMaterial.SetFloat("_V1Scale", Random.Range(-10.0f,10.0f));
+             bgMaterial.SetFloat("_V2Scale", Random.Range(-10.0f,10.0f));
+             bgMaterial.SetFloat("_V3Scale", Random.Range(-10.0f,10.0f));
+             bgMaterial.SetFloat("_V4Scale", Random.Range(-10.0f,10.0f));
+
+             bgMaterial.SetFloat("_V0Disp", Random.Range(-5.0f,5.0f));
+             bgMaterial.SetFloat("_V1Disp", Random.Range(-5.0f,5.0f));
+             bgMaterial.SetFloat("_V2Disp", Random.Range(-5.0f,5.0f));
+             bgMaterial.SetFloat("_V3Disp", Random.Range(-5.0f,5.0f));
+             bgMaterial.SetFloat("_V4Disp", Random.Range(-5.0f,5.0f));
+
+             bgMaterial.SetFloat("_V0DispBlur", Random.Range(0.0f,8.0f));
+             bgMaterial.SetFloat("_V1DispBlur", Random.Range(0.0f,8.0f));
+             bgMaterial.SetFloat("_V2DispBlur", Random.Range(0.0f,8.0f));
+             bgMaterial.SetFloat("_V3DispBlur", Random.Range(0.0f,8.0f));
+             bgMaterial.SetFloat("_V4DispBlur", Random.Range(0.0f,8.0f));
+
+             bgMaterial.SetColor("_V0Color", new Color(Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f)));
+             bgMaterial.SetColor("_V1Color", new Color(Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f)));
+             bgMaterial.SetColor("_V2Color", new Color(Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f)));
+             bgMaterial.SetColor("_V3Color", new Color(Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f)));
+             bgMaterial.SetColor("_V4Color", new Color(Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f),Random.Range(0.0f,1.0f)));
+             bgMaterial.SetFloat("_V0ColorStrength", Random.Range(0.0f,5.0f));
+             bgMaterial.SetFloat("_V1ColorStrength", Random.Range(0.0f,5.0f));
+             bgMaterial.SetFloat("_V2ColorStrength", Random.Range(0.0f,5.0f));
+             bgMaterial.SetFloat("_V3ColorStrength", Random.Range(0.0f,5.0f));
+             bgMaterial.SetFloat("_V4ColorStrength", Random.Range(0.0f,5.0f));
+
+             bgMaterial.SetFloat("_V0Invert", Random.Range(0.0f, 1.0f));
+             bgMaterial.SetFloat("_V1Invert", Random.Range(0.0f, 1.0f));
+             bgMaterial.SetFloat("_V2Invert", Random.Range(0.0f, 1.0f));
+             bgMaterial.SetFloat("_V3Invert", Random.Range(0.0f, 1.0f));
+             bgMaterial.SetFloat("_V4Invert", Random.Range(0.0f, 1.0f));
+
+           }
+        }
+        
+	}
+
+ public void OnRenderObject()
+ {  
+     // Called after each camera renders, so with several cameras the background is drawn once per
+     // camera.
+     if(bgMaterial != null && bgMesh != null) {
+            bgMaterial.SetPass(0);
+            bgMaterial.SetTexture("_DisplMap", displMap);   
+            bgMaterial.SetFloat("_Width", Screen.width);
+            bgMaterial.SetFloat("_Height", Screen.height);
+            // One shader time unit per 100 seconds.
+            bgMaterial.SetFloat("_AbsTime", Time.time*.01f);
+            bgMaterial.SetFloat("_RotX", rotDeltaX * -0.1f);
+            bgMaterial.SetFloat("_RotY", rotDeltaY * 0.1f);
+            bgMaterial.SetFloat("_Zoom", zoom);
+            
+            Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
+        }
+ }
+}
