@@ -1,12 +1,9 @@
 using App.Controllers.Dialogs;
 using App.Data;
-using Unity.Animations;
 using Unity.Components;
-using Unity.Components.Animations;
 using Unity.Components.Events;
 using Unity.Components.Logs;
 using Unity.Extensions;
-using Unity.Lib;
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]

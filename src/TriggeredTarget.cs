@@ -1,6 +1,5 @@
 using System;
 using App.Controllers;
-using App.Controllers.LogicEvents.Events;
 using Unity.Components;
 using Unity.Components.Events;
 using Unity.Components.Logs;

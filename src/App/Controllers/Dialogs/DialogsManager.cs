@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using App.Data;
 
-using Assets.Unity.Widgets.Scripts.Utils;
 using Unity.Components;
 using Unity.Components.Logs;
 using Unity.Components.SoundsManager;
