@@ -28,11 +28,14 @@ public class Gameplay : ActiveComponent
 		{
 			if (t != null)
 			{
-				// TriggerType.End has no handler here.
 				if (t.Type == GameplayTrigger.TriggerType.Start) 
 				{
 					t.OnEnter += StartSegment;
 				} 
+				else if (t.Type == GameplayTrigger.TriggerType.End)
+				{
+					t.OnEnter += StopSegment;
+				}
 				else if (t.Type == GameplayTrigger.TriggerType.Init)
 				{
 					t.OnEnter += InitGameplay;

@@ -117,7 +117,7 @@ public class GraphTraveller : MonoBehaviour
                 if (To != null)
                     From = To;
                 else
-                    Graph.GetRandomNode();
+                    From = Graph.GetRandomNode();
 
                 To = Graph.GetRandomNode();
 

@@ -134,8 +134,9 @@ public class LevelController : MonoBehaviour
 
         rotation = Quaternion.LookRotation(position - distancePoint);
 
-        // _counter never changes here, so every enemy uses the first prefab.
+        // Each spawn takes the next prefab in turn.
         GameObject go = Instantiate(Enemies[_counter%Enemies.Length], position, rotation) as GameObject;
+        _counter++;
 
         go.transform.parent = Base.transform;
 

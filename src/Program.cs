@@ -1,7 +1,6 @@
 using System.Collections;
 using App.Controllers;
 using App.Models;
-using App.Views.Components;
 using GoogleDocs;
 using HTTP;
 using Newtonsoft.Json;
@@ -58,6 +57,8 @@ public class Program : MonoBehaviour
 
         // -1 keeps the screen from sleeping during play.
         Screen.sleepTimeout = -1;
+
+        OVRSwitcher.Switch(Accessor.Config.OVRMode);
         
         if (!OVRSwitcher.IsOVR())
         {

@@ -4,12 +4,10 @@ using App.Controllers;
 using App.Controllers.Dialogs;
 using App.Controllers.LogicEvents;
 using App.Data;
-using App.Data.EmbedObjects;
 using App.Stats;
 using Unity.Components;
 using Unity.Components.Logs;
 using Unity.Extensions;
-using Unity.Lib;
 using UnityEngine;
 using Utils;
 
@@ -40,6 +38,7 @@ namespace App.Controllers
         public void OpenSurvey()
         {
             Analytics.RegisterSurvey();
+            OnFinalQuit();
             Application.Quit();
         }
 

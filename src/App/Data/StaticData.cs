@@ -107,8 +107,8 @@ namespace App.Data
 				}
 			}
 
-			// The id is not lower-cased here, so only a lower-case id matches.
-			return _dialogs.TryGetValue(id, out dialog);
+			// Keys are stored lower-case, so the id matches in any case.
+			return _dialogs.TryGetValue(id.ToLowerInvariant(), out dialog);
 		}
 
         public int GetScore(int val)
@@ -122,9 +122,8 @@ namespace App.Data
                 var item = Scores[i];
                 if (val < item.Value)
                 {
-                    // i - 1 > 0 skips index 0, so a val under the second threshold returns that
-                    // item's own Score.
-                    if (i - 1 > 0)
+                    // A val under a threshold gets the band below it; under the first, the first.
+                    if (i - 1 >= 0)
                         return Scores[i - 1].Score;
                     else
                         return item.Score;

@@ -27,15 +27,14 @@ namespace App.Views
 		public string FromDialog;
 		public string ToDialog;
 		
-		bool _active = false;
+		// Starts true so the Hide in OnInit deactivates the screen.
+		bool _active = true;
 
 		protected override void OnInit()
 		{
 			BindContainer.BindObjects(this);
 
 
-			// _active starts false, so this Hide returns at once and does not deactivate the
-			// screen here.
 			Hide();
 		}
 
