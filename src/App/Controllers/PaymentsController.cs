@@ -40,6 +40,9 @@ namespace App.Controllers
 
         protected override void OnInit()
         {
+            _shop = new Shop();
+            ReadPaymentTier();
+            ApplyCurrentTier();
         }
 
 

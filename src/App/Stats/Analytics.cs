@@ -66,27 +66,27 @@ namespace App.Stats {
         }
 
 		public static void RegisterTarget(string name, float score) {
-            
+            NewEvent(string.Format("Target:{0}", name), score);
 		}
 
         public static void RegisterNewProjectBannerOpened() {
-            
+            NewEvent("Banner:NewProjectOpened");
         }
 
         public static void RegisterPaymentStart(int tier) {
-            
+            NewEvent("Payment:Start", tier);
         }
 
         public static void RegisterPaymentDone(int tier) {
-            
+            NewEvent("Payment:Done", tier);
         }
 
         public static void RegisterPaymentFail(int tier) {
-            
+            NewEvent("Payment:Fail", tier);
         }
 
         public static void RegisterSurvey() {
-            
+            NewEvent("Survey:Opened");
         }
 
         void OnApplicationQuit() {
