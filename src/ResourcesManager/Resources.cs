@@ -1,0 +1,33 @@
+using System.IO;
+using UnityEngine;
+
+namespace ResourcesManager
+{
+    public static class Resources
+    {
+        /// <summary>
+        /// An asset baked into the build; null when absent.
+        /// </summary>
+        public static Object Load(string path)
+        {
+            return UnityEngine.Resources.Load(path);
+        }
+
+        /// <summary>
+        /// Reads a text file kept beside the build (under Application.dataPath), so it can be changed
+        /// without a rebuild. False, with an empty text, when the file is absent.
+        /// </summary>
+        public static bool LoadNotBakedText(string path, out string text)
+        {
+            var fullPath = Path.Combine(Application.dataPath, path);
+            if (!File.Exists(fullPath))
+            {
+                text = string.Empty;
+                return false;
+            }
+
+            text = File.ReadAllText(fullPath);
+            return true;
+        }
+    }
+}
