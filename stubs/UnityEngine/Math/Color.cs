@@ -1,10 +1,9 @@
-// Stand-in for the Unity engine: Color with Unity's named colours and formulas.
-using System;
+// Stand-in for the Unity engine: Color with Unity's named colours.
 using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -20,32 +19,16 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => gray;
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator *(float d, Color a) => a * d;
-        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
         public static bool operator ==(Color a, Color b) => (Vector4)a == (Vector4)b;
         public static bool operator !=(Color a, Color b) => !(a == b);
 
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
         public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
+        public override bool Equals(object other) => other is Color c && ((Vector4)this).Equals((Vector4)c);
         public override int GetHashCode() => ((Vector4)this).GetHashCode();
 
         public override string ToString()

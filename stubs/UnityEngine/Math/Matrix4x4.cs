@@ -1,95 +1,10 @@
-// Stand-in for the Unity engine: Matrix4x4 (mRC = row R, column C), enough for TRS transforms.
+// Stand-in for the Unity engine: Matrix4x4, only the identity the scripts pass to draw calls.
 namespace UnityEngine
 {
     public struct Matrix4x4
     {
-        public float m00, m10, m20, m30;
-        public float m01, m11, m21, m31;
-        public float m02, m12, m22, m32;
-        public float m03, m13, m23, m33;
+        public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
 
-        public static Matrix4x4 zero => new Matrix4x4();
         public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
-        public float this[int row, int column]
-        {
-            get => this[row + column * 4];
-            set => this[row + column * 4] = value;
-        }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-                    case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-                    case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-                    case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-                    default: throw new System.IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new System.IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 cx = q * new Vector3(s.x, 0f, 0f), cy = q * new Vector3(0f, s.y, 0f), cz = q * new Vector3(0f, 0f, s.z);
-            return new Matrix4x4
-            {
-                m00 = cx.x, m10 = cx.y, m20 = cx.z,
-                m01 = cy.x, m11 = cy.y, m21 = cy.z,
-                m02 = cz.x, m12 = cz.y, m22 = cz.z,
-                m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f
-            };
-        }
-
-        public static Matrix4x4 Translate(Vector3 v) => TRS(v, Quaternion.identity, Vector3.one);
-        public static Matrix4x4 Rotate(Quaternion q) => TRS(Vector3.zero, q, Vector3.one);
-        public static Matrix4x4 Scale(Vector3 v) => TRS(Vector3.zero, Quaternion.identity, v);
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 r = MultiplyPoint3x4(p);
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return w == 0f || w == 1f ? r : r / w;
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(m03, m13, m23);
-
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            var r = new Matrix4x4();
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                {
-                    float s = 0f;
-                    for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
-                    r[i, j] = s;
-                }
-            return r;
-        }
     }
 }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Rect (x, y, width, height) with Unity's edge rules.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         public float x;
         public float y;
@@ -12,40 +11,17 @@ namespace UnityEngine
         public float height;
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+        public float xMin => x;
+        public float yMin => y;
+        public float xMax => x + width;
+        public float yMax => y + height;
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
-        public float xMin { get => x; set { float xm = xMax; x = value; width = xm - x; } }
-        public float yMin { get => y; set { float ym = yMax; y = value; height = ym - y; } }
-        public float xMax { get => x + width; set => width = value - x; }
-        public float yMax { get => y + height; set => height = value - y; }
-        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-        public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
-
-        public Vector2 center
-        {
-            get => new Vector2(x + width / 2f, y + height / 2f);
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
+        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains((Vector2)point);
-
-        public bool Overlaps(Rect other) =>
-            other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
-
-        public bool Equals(Rect other) =>
-            x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
-        public override bool Equals(object other) => other is Rect r && Equals(r);
-        public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
 
         public override string ToString()
         {

@@ -1,44 +1,21 @@
-// Stand-in for the Unity engine: Vector2 with Unity's formulas.
-using System;
+// Stand-in for the Unity engine: Vector2 with Unity's formulas (== is approximate, as in Unity).
 using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public float this[int index]
-        {
-            get => index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!");
-            set { if (index == 0) x = value; else if (index == 1) y = value; else throw new IndexOutOfRangeException("Invalid Vector2 index!"); }
-        }
-
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
-        public static Vector2 right => new Vector2(1f, 0f);
 
         public float magnitude => Mathf.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
-
-        public Vector2 normalized
-        {
-            get { var v = this; v.Normalize(); return v; }
-        }
-
-        public void Normalize()
-        {
-            float m = magnitude;
-            this = m > 1E-05f ? this / m : zero;
-        }
-
-        public void Set(float newX, float newY) { x = newX; y = newY; }
+        public Vector2 normalized => magnitude > 1E-05f ? this / magnitude : zero;
 
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
@@ -46,25 +23,8 @@ namespace UnityEngine
         public static float Angle(Vector2 from, Vector2 to)
         {
             float den = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (den < 1E-15f) return 0f;
-            return Mathf.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
+            return den < 1E-15f ? 0f : Mathf.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
         }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float sq = d.sqrMagnitude;
-            if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
-            return current + d / Mathf.Sqrt(sq) * maxDistanceDelta;
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -78,12 +38,10 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
-        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object other) => other is Vector2 v && Equals(v);
+        public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 
-        public override string ToString() => ToString("F1");
-        public string ToString(string format) =>
-            "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ")";
+        public override string ToString() =>
+            "(" + x.ToString("F1", CultureInfo.InvariantCulture) + ", " + y.ToString("F1", CultureInfo.InvariantCulture) + ")";
     }
 }

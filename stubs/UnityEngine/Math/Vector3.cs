@@ -4,10 +4,8 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
-        public const float kEpsilon = 1E-05f;
-
         public float x;
         public float y;
         public float z;
@@ -20,13 +18,10 @@ namespace UnityEngine
             get => index switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException("Invalid Vector3 index!") };
             set
             {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
+                if (index == 0) x = value;
+                else if (index == 1) y = value;
+                else if (index == 2) z = value;
+                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
             }
         }
 
@@ -44,56 +39,35 @@ namespace UnityEngine
         public Vector3 normalized => Normalize(this);
 
         public void Normalize() => this = Normalize(this);
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
         public static Vector3 Normalize(Vector3 value)
         {
             float m = value.magnitude;
-            return m > kEpsilon ? value / m : zero;
+            return m > 1E-05f ? value / m : zero;
         }
 
-        public static float Magnitude(Vector3 v) => v.magnitude;
-        public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z));
-        public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
 
         public static float Angle(Vector3 from, Vector3 to)
         {
             float den = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (den < 1E-15f) return 0f;
-            return Mathf.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
+            return den < 1E-15f ? 0f : Mathf.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
+        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
         {
-            float sq = Dot(onNormal, onNormal);
-            return sq < Mathf.Epsilon ? zero : onNormal * Dot(vector, onNormal) / sq;
+            float sq = Dot(planeNormal, planeNormal);
+            return sq < Mathf.Epsilon ? vector : vector - planeNormal * Dot(vector, planeNormal) / sq;
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) =>
-            vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
-            new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 axis = Cross(a, b);
-            if (axis.sqrMagnitude < 1E-12f) return LerpUnclamped(a, b, t);
-            return Quaternion.AngleAxis(Angle(a, b) * t, axis) * (a / ma) * Mathf.LerpUnclamped(ma, mb, t);
+            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -113,13 +87,15 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-        public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        public override bool Equals(object other) => other is Vector3 v && Equals(v);
+        public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 
         public override string ToString() => ToString("F1");
-        public string ToString(string format) =>
-            "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) +
-            ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
+
+        public string ToString(string format)
+        {
+            var c = CultureInfo.InvariantCulture;
+            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ")";
+        }
     }
 }

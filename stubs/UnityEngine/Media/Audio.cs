@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: audio clips, sources and the listener. No sound is made; a source plays for its clip's length.
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -40,10 +39,8 @@ namespace UnityEngine
                         blockAlign = r.ReadInt16();
                     }
                     else if (id == "data")
-                    {
-                        if (channels <= 0 || rate <= 0 || blockAlign <= 0) return null;
-                        return Create(Path.GetFileNameWithoutExtension(path), size / blockAlign, channels, rate, false);
-                    }
+                        return channels > 0 && rate > 0 && blockAlign > 0
+                            ? Create(Path.GetFileNameWithoutExtension(path), size / blockAlign, channels, rate, false) : null;
                     r.BaseStream.Position = next;
                 }
                 return null;
@@ -58,33 +55,25 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public sealed class AudioSource : Behaviour
     {
         AudioClip currentClip;
-        float position, delay;
+        float position, volumeValue = 1f;
         bool playing, paused;
-        readonly List<float> oneShots = new List<float>();
 
         public AudioClip clip
         {
             get => currentClip;
-            set { if (!ReferenceEquals(value, currentClip)) { playing = paused = false; position = delay = 0f; currentClip = value; } }
+            set { if (!ReferenceEquals(value, currentClip)) { Stop(); currentClip = value; } }
         }
 
         public float volume { get => volumeValue; set => volumeValue = Mathf.Clamp01(value); }
-        float volumeValue = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool ignoreListenerPause { get; set; }
         public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-
-        public bool isPlaying => playing && !paused || oneShots.Count > 0;
+        public bool isPlaying => playing && !paused;
 
         public float time
         {
@@ -92,66 +81,34 @@ namespace UnityEngine
             set => position = currentClip == null ? 0f : Mathf.Clamp(value, 0f, currentClip.length);
         }
 
-        public void Play() => PlayDelayed(0f);
-
-        public void PlayDelayed(float seconds)
+        public void Play()
         {
             if (currentClip == null) return;
             if (playing) position = 0f;
             playing = true;
             paused = false;
-            delay = seconds;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null) oneShots.Add(clip.length);
         }
 
         public void Stop()
         {
             playing = paused = false;
-            position = delay = 0f;
-            oneShots.Clear();
+            position = 0f;
         }
 
-        public void Pause() { if (playing) paused = true; }
+        public void Pause() => paused = playing;
         public void UnPause() => paused = false;
 
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            if (clip == null) return;
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            var source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.volume = volume;
-            source.Play();
-            Destroy(go, clip.length);
-        }
-
-        void OnEnable() { if (playOnAwake && currentClip != null) Play(); }
+        void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() => Stop();
 
         internal void Advance(float dt)
         {
-            if (AudioListener.pause && !ignoreListenerPause) return;
-            dt *= Mathf.Abs(pitch);
-            for (int i = oneShots.Count - 1; i >= 0; i--)
-                if ((oneShots[i] -= dt) <= 0f) oneShots.RemoveAt(i);
-            if (!playing || paused) return;
-            if (delay > 0f)
-            {
-                delay -= dt;
-                if (delay > 0f) return;
-                dt = -delay;
-                delay = 0f;
-            }
-            float length = currentClip != null ? currentClip.length : 0f;
+            if (!playing || paused || AudioListener.pause) return;
+            float length = currentClip.length;
             position += dt;
             if (position < length) return;
             if (loop && length > 0f) position %= length;
-            else { playing = false; position = 0f; }
+            else Stop();
         }
     }
 }

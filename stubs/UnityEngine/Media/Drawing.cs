@@ -3,53 +3,30 @@ namespace UnityEngine
 {
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null, -1);
-        public static void Blit(Texture source, Material mat, int pass = -1) => Blit(source, null, mat, pass);
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
-        {
-            if (mat != null) mat.mainTexture = source;
-            RenderTexture.active = dest;
-        }
-
-        public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) => Blit(source, dest, mat, -1);
-
+        public static void Blit(Texture source, RenderTexture dest) { }
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { if (mat != null) mat.mainTexture = source; }
+        public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) => Blit(source, dest, mat);
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera = null) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera = null) { }
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
     }
 
     public static class GL
     {
         public const int LINES = 1;
-        public const int LINE_STRIP = 2;
         public const int TRIANGLES = 4;
         public const int TRIANGLE_STRIP = 5;
-        public const int QUADS = 7;
 
         public static void Begin(int mode) { }
         public static void End() { }
         public static void Vertex(Vector3 v) { }
-        public static void Vertex3(float x, float y, float z) { }
         public static void Color(Color c) { }
-        public static void TexCoord2(float x, float y) { }
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
-        public static void LoadOrtho() { }
-        public static void LoadIdentity() { }
-        public static void MultMatrix(Matrix4x4 m) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }

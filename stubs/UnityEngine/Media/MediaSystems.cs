@@ -8,15 +8,12 @@ namespace UnityEngine
         public static void Tick(float scaledDt, float unscaledDt)
         {
             foreach (var go in Engine.Objects.ToArray())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.components.ToArray())
-                {
-                    if (c.destroyed) continue;
-                    if (c is AudioSource a && a.enabled) a.Advance(scaledDt);
-                    else if (c is Animator an && an.enabled) an.Advance(scaledDt, unscaledDt);
-                }
-            }
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components.ToArray())
+                    {
+                        if (c is AudioSource a && a.enabled && !a.destroyed) a.Advance(scaledDt);
+                        else if (c is Animator an && an.enabled && !an.destroyed) an.Update(scaledDt);
+                    }
         }
 
         public static void Reset()
@@ -25,10 +22,8 @@ namespace UnityEngine
             Shader.Reset();
             Animator.ResetStateLengths();
             AudioListener.pause = false;
-            AudioListener.volume = 1f;
             EventSystems.EventSystem.current = null;
             Gizmos.color = Color.white;
-            Gizmos.matrix = Matrix4x4.identity;
         }
     }
 }

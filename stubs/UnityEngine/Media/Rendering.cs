@@ -7,44 +7,29 @@ using System.Text.RegularExpressions;
 namespace UnityEngine
 {
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7, DefaultHDR = 9, ARGBFloat = 11 }
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
     public class Renderer : Component
     {
-        Material[] shared = new Material[0];
+        Material shared;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-
-        public Material sharedMaterial
-        {
-            get => shared.Length > 0 ? shared[0] : null;
-            set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
-        }
-
-        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set => shared = (Material[])(value ?? new Material[0]).Clone(); }
+        public Material sharedMaterial { get => shared; set => shared = value; }
 
         public Material material
         {
-            get => shared.Length > 0 ? Own(0) : null;
-            set { sharedMaterial = value; if (value != null) value.owner = this; }
-        }
-
-        public Material[] materials
-        {
-            get { for (int i = 0; i < shared.Length; i++) Own(i); return sharedMaterials; }
-            set { sharedMaterials = value; foreach (var m in shared) if (m != null) m.owner = this; }
-        }
-
-        Material Own(int i)
-        {
-            var m = shared[i];
-            if (m == null || m.owner == this) return m;
-            shared[i] = new Material(m) { name = m.name + " (Instance)", owner = this };
-            return shared[i];
+            get
+            {
+                if (shared != null && shared.owner != this) shared = new Material(shared) { name = shared.name + " (Instance)", owner = this };
+                return shared;
+            }
+            set
+            {
+                shared = value;
+                if (value != null) value.owner = this;
+            }
         }
     }
 
@@ -54,30 +39,21 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 
-        internal Shader(string name) { this.name = name; }
-
         public bool isSupported => true;
-        public int maximumLOD { get; set; } = -1;
 
         public static Shader Find(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            if (!found.TryGetValue(name, out var s) || !s) found[name] = s = new Shader(name);
+            if (!found.TryGetValue(name, out var s) || !s) found[name] = s = new Shader { name = name };
             return s;
         }
-
-        public static int PropertyToID(string name) => name.GetHashCode();
 
         internal static void Reset() => found.Clear();
     }
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        readonly HashSet<string> keywords = new HashSet<string>();
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
         internal Renderer owner;
 
         public Material(Shader shader) { this.shader = shader; }
@@ -86,15 +62,13 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            renderQueue = source.renderQueue;
             CopyPropertiesFromMaterial(source);
         }
 
         public Material(string contents)
         {
             var m = Regex.Match(contents ?? "", "Shader\\s*\"([^\"]*)\"");
-            shader = m.Success ? Shader.Find(m.Groups[1].Value) : Shader.Find("Hidden/InternalErrorShader");
-            name = shader.name;
+            shader = Shader.Find(m.Success ? m.Groups[1].Value : "Hidden/InternalErrorShader");
         }
 
         internal static Material FromFile(string path)
@@ -105,72 +79,41 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public string[] shaderKeywords { get => keywords.ToArray(); set { keywords.Clear(); keywords.UnionWith(value ?? new string[0]); } }
 
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetInt(string name, int value) => floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
-        public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : vectors.TryGetValue(name, out var w) ? (Color)w : default(Color);
-        public void SetVector(string name, Vector4 value) => vectors[name] = value;
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : colors.TryGetValue(name, out var c) ? (Vector4)c : default(Vector4);
-        public void SetTexture(string name, Texture value) => textures[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out var v) ? v : null;
+        T Get<T>(string name) => values.TryGetValue(name, out var v) && v is T t ? t : default(T);
 
-        public bool HasProperty(string name) =>
-            floats.ContainsKey(name) || vectors.ContainsKey(name) || colors.ContainsKey(name) || textures.ContainsKey(name);
-
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+        public void SetFloat(string name, float value) => values[name] = value;
+        public float GetFloat(string name) => Get<float>(name);
+        public void SetColor(string name, Color value) => values[name] = (Vector4)value;
+        public Color GetColor(string name) => Get<Vector4>(name);
+        public void SetVector(string name, Vector4 value) => values[name] = value;
+        public Vector4 GetVector(string name) => Get<Vector4>(name);
+        public void SetTexture(string name, Texture value) => values[name] = value;
+        public Texture GetTexture(string name) => Get<Texture>(name);
+        public bool HasProperty(string name) => values.ContainsKey(name);
+        public bool SetPass(int pass) => true;
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
             if (mat == null) throw new System.ArgumentNullException(nameof(mat));
-            Copy(mat.floats, floats);
-            Copy(mat.vectors, vectors);
-            Copy(mat.colors, colors);
-            Copy(mat.textures, textures);
-            keywords.Clear();
-            keywords.UnionWith(mat.keywords);
+            values.Clear();
+            foreach (var p in mat.values) values[p.Key] = p.Value;
         }
-
-        static void Copy<T>(Dictionary<string, T> from, Dictionary<string, T> to)
-        {
-            to.Clear();
-            foreach (var p in from) to[p.Key] = p.Value;
-        }
-
-        public bool SetPass(int pass) => true;
     }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-        {
-            this.width = width;
-            this.height = height;
-            this.format = format;
-        }
-
-        public TextureFormat format { get; }
-
-        public void Apply() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         internal static Texture2D FromPng(string path)
         {
@@ -186,19 +129,13 @@ namespace UnityEngine
 
     public class Cubemap : Texture
     {
-        public Cubemap(int size, TextureFormat format, bool mipmap)
-        {
-            width = height = size;
-            this.format = format;
-        }
-
-        public TextureFormat format { get; }
+        public Cubemap(int size, TextureFormat format, bool mipmap) { width = height = size; }
     }
 
     public class RenderTexture : Texture
     {
         static readonly List<RenderTexture> pool = new List<RenderTexture>();
-        bool temporary, inPool, created;
+        bool temporary, free;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
@@ -210,28 +147,18 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public static RenderTexture active { get; set; }
-
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public bool isCubemap { get; set; }
         public bool useMipMap { get; set; }
-        public int antiAliasing { get; set; } = 1;
 
-        public bool Create() => created = true;
-        public bool IsCreated() => created;
-        public void Release() => created = false;
-        public void DiscardContents() { }
+        public void Release() { }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
         {
-            var rt = pool.FirstOrDefault(t => t.inPool && t && t.width == width && t.height == height && t.depth == depthBuffer && t.format == format);
-            if (rt == null)
-            {
-                rt = new RenderTexture(width, height, depthBuffer, format) { temporary = true, name = "TempBuffer " + (pool.Count + 1) };
-                pool.Add(rt);
-            }
-            rt.inPool = false;
+            var rt = pool.FirstOrDefault(t => t.free && t.width == width && t.height == height && t.depth == depthBuffer && t.format == format);
+            if (rt == null) pool.Add(rt = new RenderTexture(width, height, depthBuffer, format) { temporary = true, name = "TempBuffer " + (pool.Count + 1) });
+            rt.free = false;
             rt.wrapMode = TextureWrapMode.Repeat;
             return rt;
         }
@@ -239,63 +166,27 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp)
         {
             if (temp == null) return;
-            if (!temp.temporary) { Debug.LogError("Attempting to release RenderTexture that was not gotten as a temp buffer"); return; }
-            temp.inPool = true;
+            if (temp.temporary) temp.free = true;
+            else Debug.LogError("Attempting to release RenderTexture that was not gotten as a temp buffer");
         }
 
-        internal static void Reset()
-        {
-            pool.Clear();
-            active = null;
-        }
+        internal static void Reset() => pool.Clear();
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
-    }
+    public class Sprite : Object { }
 
     public class Mesh : Object
     {
         readonly List<int[]> indices = new List<int[]>();
-        readonly List<MeshTopology> topologies = new List<MeshTopology>();
 
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public int vertexCount => vertices.Length;
-        public int subMeshCount => indices.Count;
-
-        public int[] triangles
-        {
-            get => indices.Count > 0 ? (int[])indices[0].Clone() : new int[0];
-            set => SetIndices(value, MeshTopology.Triangles, 0);
-        }
 
         public void SetIndices(int[] newIndices, MeshTopology topology, int submesh)
         {
-            while (indices.Count <= submesh) { indices.Add(new int[0]); topologies.Add(MeshTopology.Triangles); }
+            while (indices.Count <= submesh) indices.Add(new int[0]);
             indices[submesh] = (int[])newIndices.Clone();
-            topologies[submesh] = topology;
         }
 
         public int[] GetIndices(int submesh) => (int[])indices[submesh].Clone();
-        public MeshTopology GetTopology(int submesh) => topologies[submesh];
-        public void SetTriangles(int[] triangles, int submesh) => SetIndices(triangles, MeshTopology.Triangles, submesh);
-
-        public void Clear()
-        {
-            vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0];
-            indices.Clear(); topologies.Clear();
-        }
-
-        public void RecalculateNormals() => normals = new Vector3[vertices.Length];
-        public void RecalculateBounds() { }
     }
 }
