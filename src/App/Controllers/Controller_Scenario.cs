@@ -7,6 +7,7 @@ using App.Data;
 using App.Stats;
 using Unity.Components;
 using Unity.Components.Logs;
+using SoundsManager = Unity.Components.SoundsManager;
 using Unity.Extensions;
 using UnityEngine;
 using Utils;
