@@ -1,0 +1,8 @@
+namespace Unity.Components.SoundsManager.Effects
+{
+	public enum FadeType
+	{
+		In,
+		Out
+	}
+}

@@ -1,0 +1,146 @@
+using System.IO;
+using System.Linq;
+using App.Controllers.Dialogs;
+using App.Data;
+using App.Models;
+using Unity.Components.SoundsManager;
+using UnityEngine;
+using Xunit;
+
+// Issue 5: the sound manager's channels, fades and chains through the scripts that play sounds.
+public class SoundTests
+{
+    const string Voice = "Intro";
+
+    static void Start()
+    {
+        EngineHost.Reset();
+        var dir = Path.GetDirectoryName(typeof(SoundTests).Assembly.Location);
+        while (!File.Exists(Path.Combine(dir, "src", "Assembly-CSharp.csproj")))
+            dir = Path.GetDirectoryName(dir);
+        EngineHost.DataPath = Path.Combine(dir, "src");
+        Sound.UIVolume = Sound.VoiceVolume = Sound.MusicVolume = 1f;
+    }
+
+    static AudioSource[] Playing(string clipName = null)
+    {
+        return Object.FindObjectsOfType<AudioSource>()
+            .Where(s => s.isPlaying && (clipName == null || s.clip.name == clipName)).ToArray();
+    }
+
+    static AudioSource PlayingOne(string clipName)
+    {
+        return Assert.Single(Playing(clipName));
+    }
+
+    [Fact]
+    public void VoiceKeepsDialogsWaitingForTheClipLength()
+    {
+        Start();
+        var model = new Model();
+        var data = new StaticData();
+        data.Settings = new Settings();
+        var dialog = new Dialog { Id = Voice };
+        data.Dialogs = new System.Collections.Generic.List<Dialog> { dialog };
+        var dialogs = new GameObject("Dialogs").AddComponent<DialogsManager>();
+        dialogs.Init(model, data);
+
+        dialogs.StartCoroutine(dialogs.PlayFromToDialogs(Voice, Voice));
+        var voice = PlayingOne(Voice);
+        EngineHost.Run(0.95f);
+        Assert.Same(dialog, model.CurrentDialog);
+        Assert.True(voice.isPlaying);
+
+        // The clip's second, then the break between voiced lines.
+        Assert.True(EngineHost.RunUntil(() => model.CurrentDialog == null, 1f));
+        Assert.InRange(Time.time, 1f + data.Settings.DialogSoundsBreakLength, 1.3f);
+        Assert.True(voice == null);
+    }
+
+    [Fact]
+    public void FadeOutAndDestroyLowersTheVolumeToZeroAndRemovesTheSource()
+    {
+        Start();
+        Sound.VoiceVolume = 0.8f;
+        var voice = Sound.PlayVoice("Dialogs/" + Voice);
+        var source = PlayingOne(Voice);
+        Assert.Equal(0.8f, source.volume, 3);
+
+        voice.FadeOutAndDestroy(0.5f);
+        EngineHost.Run(0.25f);
+        Assert.InRange(source.volume, 0.3f, 0.5f);
+        EngineHost.Run(0.3f);
+        Assert.True(source == null);
+        Assert.False(voice.Player.WhilePlaying().MoveNext());
+
+        Assert.Null(Sound.PlayVoice("Dialogs/no such line"));
+    }
+
+    [Fact]
+    public void GameplayMusicPlaysItsTracksInTurnCrossfadingAndStartsOver()
+    {
+        Start();
+        Sound.MusicVolume = 0.4f;
+        var music = Sound.PlayChain(SoundConfig.Music, 0.8f);
+
+        EngineHost.Run(0.4f);
+        Assert.InRange(PlayingOne("Track1").volume, 0.15f, 0.25f);
+        EngineHost.Run(1f);
+        Assert.Equal(0.4f, Assert.Single(Playing()).volume, 3);
+
+        // Track1 is 3 s long: Track2 comes in over its last 0.8 s while Track1 goes.
+        EngineHost.Run(1.2f);
+        Assert.InRange(PlayingOne("Track1").volume, 0.05f, 0.35f);
+        Assert.InRange(PlayingOne("Track2").volume, 0.05f, 0.35f);
+        EngineHost.Run(0.8f);
+        Assert.Equal(0.4f, Assert.Single(Playing("Track2")).volume, 3);
+        Assert.Empty(Playing("Track1"));
+
+        // The playlist has ended: Track1 again.
+        EngineHost.Run(1.4f);
+        Assert.Single(Playing("Track1"));
+
+        music.FadeOutAndDestroy(2f);
+        EngineHost.Run(2.2f);
+        Assert.Empty(Playing());
+        Assert.False(music.Player.WhilePlaying().MoveNext());
+    }
+
+    [Fact]
+    public void ChannelVolumesReachTheSourcesOfEveryPlayer()
+    {
+        Start();
+        Sound.UIVolume = 0.3f;
+        Sound.VoiceVolume = 0.6f;
+        Sound.MusicVolume = 0.9f;
+        var hit = (AudioClip)Resources.Load("UI/Oculus_Hit", typeof(AudioClip));
+        var kiwok = (AudioClip)Resources.Load("UI/Oculus_Kiwok", typeof(AudioClip));
+        var shot = (AudioClip)Resources.Load("UI/Oculus_NanoShot", typeof(AudioClip));
+
+        var onStart = new GameObject("OnStart").AddComponent<PlaySoundOnStart>();
+        onStart.Type = SourceType.Music;
+        onStart.Clip = hit;
+        var onTrigger = new GameObject("OnTrigger").AddComponent<PlaySoundOnTrigger>();
+        onTrigger.Type = SourceType.Voice;
+        onTrigger.Clip = kiwok;
+        EngineHost.Step();
+        Assert.Equal(0.9f, PlayingOne("Oculus_Hit").volume, 3);
+        Assert.Empty(Playing("Oculus_Kiwok"));
+
+        var player = new GameObject("Player");
+        player.AddComponent<SphereCollider>();
+        EngineHost.Step();
+        Assert.Equal(0.6f, PlayingOne("Oculus_Kiwok").volume, 3);
+
+        new GameObject("Animated").AddComponent<AnimationEventListener>().PlaySound(shot);
+        Assert.Equal(0.3f, PlayingOne("Oculus_NanoShot").volume, 3);
+
+        // Changed volumes reach the sources already playing.
+        Sound.UIVolume = 0.1f;
+        Sound.VoiceVolume = 0.2f;
+        Sound.MusicVolume = 0f;
+        Assert.Equal(0f, PlayingOne("Oculus_Hit").volume, 3);
+        Assert.Equal(0.2f, PlayingOne("Oculus_Kiwok").volume, 3);
+        Assert.Equal(0.1f, PlayingOne("Oculus_NanoShot").volume, 3);
+    }
+}
