@@ -85,6 +85,9 @@ namespace Example
                     else
                         EngineHost.Click(button);
                     Step();
+                    var selectable = button == null ? null : button.GetComponent<UnityEngine.UI.Selectable>();
+                    if (selectable != null)
+                        Console.WriteLine("> '{0}' interactable: {1}", argument, selectable.IsInteractable());
                     break;
                 case "key":
                     var key = (KeyCode)Enum.Parse(typeof(KeyCode), argument);
