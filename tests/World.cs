@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using UnityEngine;
 
@@ -31,6 +32,22 @@ static class World
         var go = new GameObject(name);
         go.transform.position = position;
         return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Starts the routine on the host and tells whether it has ended.
+    /// </summary>
+    public static Func<bool> Runs(MonoBehaviour host, IEnumerator routine)
+    {
+        var done = false;
+        host.StartCoroutine(Then(routine, () => done = true));
+        return () => done;
+    }
+
+    static IEnumerator Then(IEnumerator routine, Action done)
+    {
+        yield return routine;
+        done();
     }
 
     static string FindRepo()
