@@ -143,4 +143,25 @@ public class SoundTests
         Assert.Equal(0.2f, PlayingOne("Oculus_Kiwok").volume, 3);
         Assert.Equal(0.1f, PlayingOne("Oculus_NanoShot").volume, 3);
     }
+
+    [Fact]
+    public void ProcessorPlayModesAndPlaylistsWithoutRepeats()
+    {
+        Start();
+        var source = new GameObject("Source").AddComponent<AudioSource>();
+        var clips = Enumerable.Range(0, 3).Select(i => AudioClip.Create("Clip" + i, 8000, 1, 8000, false)).ToList();
+
+        Unity.Components.SoundsManager.Core.Processor.PlaySound(source, clips[0], ClipPlayMode.Loop | ClipPlayMode.FromRandomPoint);
+        Assert.True(source.isPlaying && source.loop);
+        Assert.InRange(source.time, 0f, 0.5f);
+        Unity.Components.SoundsManager.Core.Processor.PlaySound(source, clips[1], ClipPlayMode.None);
+        Assert.False(source.loop);
+
+        var random = new Unity.Components.SoundsManager.Chains.RandomNotRepeat();
+        var first = new[] { random.GetNextTrack(clips), random.GetNextTrack(clips), random.GetNextTrack(clips) };
+        Assert.Equal(3, first.Distinct().Count());
+        Assert.Null(random.GetNextTrack(clips));
+        random.Reset();
+        Assert.NotSame(first[2], random.GetNextTrack(clips));
+    }
 }
