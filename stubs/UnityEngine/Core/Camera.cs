@@ -15,7 +15,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
@@ -24,7 +23,6 @@ namespace UnityEngine
             get { return fixedAspect ?? (targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height); }
             set { fixedAspect = value; }
         }
-        public void ResetAspect() { fixedAspect = null; }
 
         public static Camera main
         {
@@ -35,7 +33,7 @@ namespace UnityEngine
         {
             fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
             orthographic = other.orthographic; orthographicSize = other.orthographicSize; cullingMask = other.cullingMask;
-            depth = other.depth; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
+            clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
             targetTexture = other.targetTexture; fixedAspect = other.fixedAspect;
             transform.position = other.transform.position;
             transform.rotation = other.transform.rotation;
@@ -54,7 +52,7 @@ namespace UnityEngine
         internal static void RenderAll()
         {
             var cameras = Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>())
-                .Where(c => c.enabled).OrderBy(c => c.depth).ToArray();
+                .Where(c => c.enabled).ToArray();
             foreach (var cam in cameras)
             {
                 if (!cam.isActiveAndEnabled) continue;

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: coroutines, yield instructions and Invoke timers.
-using System;
+// Stand-in for the Unity engine: coroutines and the yield instructions they wait on.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,13 +14,11 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done, endOfFrame;
         internal int lastFrame;
         internal double resumeAt;
@@ -34,12 +31,9 @@ namespace UnityEngine
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
-        sealed class Timer { public MonoBehaviour owner; public string method; public double at; public float repeat; }
-        static readonly List<Timer> timers = new List<Timer>();
+        internal static void Reset() { running.Clear(); }
 
-        internal static void Reset() { running.Clear(); timers.Clear(); }
-
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -47,7 +41,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, routine = routine };
             running.Add(c);
             Advance(c);
             return c;
@@ -61,7 +55,7 @@ namespace UnityEngine
                 c.waitFor = null; c.www = null; c.endOfFrame = false; c.resumeAt = 0;
                 bool more;
                 try { more = c.routine.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); more = false; }
+                catch (System.Exception e) { Debug.LogException(e); more = false; }
                 if (!more) { Finish(c); return; }
                 object y = c.routine.Current;
                 if (y is WaitForSeconds w) c.resumeAt = Time.timeD + w.seconds;
@@ -97,39 +91,15 @@ namespace UnityEngine
                 if (c.done || c.endOfFrame != endOfFrame || c.waitFor != null) continue;
                 if (!c.owner || !c.owner.gameObject.activeInHierarchy) { Finish(c); continue; }
                 if (!endOfFrame && c.lastFrame == Time.frameCount) continue;
-                if (c.www != null && !c.www.isDone) continue;
+                if (c.www != null) c.www.Await();
                 if (c.resumeAt > Time.timeD) continue;
                 Advance(c);
             }
-            if (endOfFrame) return;
-            foreach (var t in timers.ToArray())
-            {
-                if (!t.owner) { timers.Remove(t); continue; }
-                if (t.at > Time.timeD) continue;
-                if (t.repeat > 0f) t.at += t.repeat; else timers.Remove(t);
-                Messages.Call(t.owner, t.method, null);
-            }
         }
 
-        internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which)
-        {
-            foreach (var c in running.Where(c => c.owner == owner && which(c)).ToArray()) Finish(c);
-        }
-
-        internal static void StopAll(MonoBehaviour owner, bool timersToo = false)
+        internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var c in running.Where(c => ReferenceEquals(c.owner, owner)).ToArray()) { c.waiters.Clear(); Finish(c); }
-            if (timersToo) timers.RemoveAll(t => ReferenceEquals(t.owner, owner));
         }
-
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            timers.Add(new Timer { owner = owner, method = method, at = Time.timeD + time, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return timers.Any(t => t.owner == owner && t.method == method); }
     }
 }

@@ -120,7 +120,6 @@ namespace UnityEngine
             foreach (var root in Roots()) if (!root.keptOnLoad && root) DestroyNow(root);
             pendingDestroys.RemoveAll(p => !p.Key);
             Application.loadedLevel = index;
-            Time.LevelLoaded();
             build();
             Application.isLoadingLevel = false;
         }
@@ -181,11 +180,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Behaviour b, bool nowLive)
-        {
-            Messages.Send(b, nowLive ? "OnEnable" : "OnDisable");
-        }
-
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             if (!pendingDestroys.Any(p => ReferenceEquals(p.Key, obj)))
@@ -207,7 +201,7 @@ namespace UnityEngine
                 go.transform.parent?.children.Remove(go.transform);
                 foreach (var g in all)
                 {
-                    foreach (var c in g.components) { c.destroyed = true; if (c is MonoBehaviour mb) Coroutines.StopAll(mb, true); }
+                    foreach (var c in g.components) { c.destroyed = true; if (c is MonoBehaviour mb) Coroutines.StopAll(mb); }
                     g.destroyed = true;
                     Objects.Remove(g);
                 }
@@ -219,7 +213,7 @@ namespace UnityEngine
                 if (c.awoken) Messages.Send(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
-                if (c is MonoBehaviour mb) Coroutines.StopAll(mb, true);
+                if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
             }
             else obj.destroyed = true;
         }

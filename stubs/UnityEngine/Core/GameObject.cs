@@ -5,8 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum PrimitiveType { Sphere, Cube }
 
     public sealed class GameObject : Object
     {
@@ -60,39 +59,20 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
-        public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-        public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
-        public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
+        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return transform.SelfAndDescendants()
-                .Where(t => includeInactive || t.gameObject.activeInHierarchy)
-                .SelectMany(t => t.gameObject.GetComponents(type)).ToArray();
+            return transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+                .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(type) != null) return t.gameObject.GetComponent(type);
-            return null;
-        }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && !c.destroyed) received |= Messages.Send(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                if (c is MonoBehaviour && !c.destroyed) received |= Messages.Send(c, methodName);
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -124,11 +104,7 @@ namespace UnityEngine
         {
             var go = new GameObject(type.ToString());
             go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-                default: go.AddComponent<BoxCollider>(); break;
-            }
+            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
             return go;
         }
     }

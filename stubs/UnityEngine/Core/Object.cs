@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: UnityEngine.Object, the base of every engine object.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { None = 0, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -17,7 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return id; }
@@ -37,11 +35,7 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (!IsNull(obj)) Engine.DestroyNow(obj);
-        }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -51,24 +45,12 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
 
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var found = new List<Object>();
-            foreach (var go in Engine.Objects.ToArray())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) found.Add(go);
-                foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
-            }
-            return found.ToArray();
+            return Engine.Objects.Where(g => g.activeInHierarchy)
+                .SelectMany(g => new Object[] { g }.Concat(g.components.Where(c => !c.destroyed))).OfType<T>().ToArray();
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }
 }

@@ -25,31 +25,24 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
         public Collider otherCollider { get; internal set; }
     }
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public ContactPoint[] contacts { get; internal set; }
     }
 
@@ -60,7 +53,7 @@ namespace UnityEngine
         internal abstract Vector3 Center { get; }
         internal abstract Vector3 ClosestPoint(Vector3 p);
         internal abstract bool Overlaps(Collider other);
-        internal abstract bool Intersect(Ray ray, out float distance, out Vector3 normal);
+        internal abstract bool Intersect(Ray ray, out float distance);
     }
 
     public sealed class SphereCollider : Collider
@@ -80,19 +73,12 @@ namespace UnityEngine
             var b = (BoxCollider)other;
             return (b.Clamp(Center) - Center).magnitude <= WorldRadius;
         }
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        internal override bool Intersect(Ray ray, out float distance)
         {
             var oc = ray.origin - Center;
             float b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - WorldRadius * WorldRadius;
-            float disc = b * b - c;
-            distance = 0f; normal = Vector3.zero;
-            if (disc < 0f) return false;
-            float sq = Mathf.Sqrt(disc), t = -b - sq;
-            if (t < 0f) t = -b + sq;
-            if (t < 0f) return false;
-            distance = t;
-            normal = (ray.GetPoint(t) - Center).normalized;
-            return true;
+            distance = -b - Mathf.Sqrt(Mathf.Max(0f, b * b - c));
+            return c > 0f && b * b >= c && distance >= 0f;
         }
     }
 
@@ -115,33 +101,26 @@ namespace UnityEngine
             Vector3 d = b.Center - Center, e = Extents + b.Extents;
             return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
         }
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        internal override bool Intersect(Ray ray, out float distance)
         {
             Vector3 min = Center - Extents, max = Center + Extents;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            int axis = 0;
-            distance = 0f; normal = Vector3.zero;
+            distance = 0f;
             for (int i = 0; i < 3; i++)
             {
                 float o = ray.origin[i], d = ray.direction[i];
                 if (Mathf.Abs(d) < 1e-9f) { if (o < min[i] || o > max[i]) return false; continue; }
                 float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
-                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
-                if (t1 > near) { near = t1; axis = i; }
-                far = Mathf.Min(far, t2);
-                if (near > far || far < 0f) return false;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
             }
-            distance = near >= 0f ? near : far;
-            var n = Vector3.zero;
-            n[axis] = ray.direction[axis] > 0f ? -1f : 1f;
-            normal = n;
-            return true;
+            distance = near;
+            return near <= far && near >= 0f;
         }
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset() { touching.Clear(); }
@@ -151,25 +130,19 @@ namespace UnityEngine
             return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToArray();
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
             bool found = false;
             foreach (var c in Live())
             {
-                float d; Vector3 n;
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Intersect(ray, out d, out n) || d > maxDistance) continue;
+                float d;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Intersect(ray, out d) || d > maxDistance) continue;
                 if (found && d >= hitInfo.distance) continue;
-                hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c };
+                hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c };
                 found = true;
             }
             return found;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
 
         internal static void Tick()
@@ -199,8 +172,8 @@ namespace UnityEngine
             var point = other.ClosestPoint(self.Center);
             var normal = self.Center - point;
             if (normal == Vector3.zero) normal = self.Center - other.Center;
-            var contact = new ContactPoint { point = point, normal = normal.normalized, thisCollider = self, otherCollider = other };
-            return new Collision { collider = other, contacts = new[] { contact } };
+            var contact = new ContactPoint { point = point, normal = normal.normalized, otherCollider = other };
+            return new Collision { contacts = new[] { contact } };
         }
 
         static void Send(Collider to, string message, object arg)

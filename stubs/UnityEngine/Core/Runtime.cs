@@ -29,7 +29,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Space = 32, G = 103,
+        G = 103,
         F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, LeftControl = 306,
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
@@ -113,8 +113,6 @@ namespace UnityEngine
         readonly string content;
         public TextAsset(string text) { content = text ?? ""; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
-        public override string ToString() { return content; }
     }
 
     public static class Resources
@@ -157,26 +155,24 @@ namespace UnityEngine
             return Files(dir, Path.GetFileName(path)).Select(LoadFile).FirstOrDefault(a => a != null && systemTypeInstance.IsInstanceOfType(a));
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        public static Object[] LoadAll(string path)
         {
-            return Files(Path.Combine(Root, path ?? ""), null).Select(LoadFile).Where(a => a != null && systemTypeInstance.IsInstanceOfType(a)).ToArray();
+            return Files(Path.Combine(Root, path ?? ""), null).Select(LoadFile).Where(a => a != null).ToArray();
         }
 
         internal static void Reset() { loaded.Clear(); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient();
+        readonly Task request;
         volatile bool done;
         string body = "", failure;
 
         public WWW(string url)
         {
-            this.url = url;
-            Task.Run(async () =>
+            request = Task.Run(async () =>
             {
                 try
                 {
@@ -191,11 +187,9 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
+        internal void Await() { if (!request.Wait(TimeSpan.FromSeconds(30))) { failure = "Request timeout"; done = true; } }
         public string text { get { return done ? body : ""; } }
         public string error { get { return done ? failure : null; } }
-        public void Dispose() { }
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
             {
                 bool all = engineState && t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (all ? !f.IsInitOnly : (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && IsSerializable(f.FieldType))
+                    if (all ? !f.IsInitOnly : (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && IsSerializable(f.FieldType))
                         yield return f;
             }
         }
@@ -90,7 +90,7 @@ namespace UnityEngine
             }
             if (IsSerializableClass(value.GetType()))
             {
-                var copy = value.GetType().IsValueType ? value : Activator.CreateInstance(value.GetType(), true);
+                var copy = Activator.CreateInstance(value.GetType(), true);
                 Copy(value, copy, remap, depth + 1);
                 return copy;
             }
@@ -142,7 +142,8 @@ namespace UnityEngine
             map[original] = copy;
             map[original.transform] = copy.transform;
             copy.transform.CopyPoseFrom(original.transform);
-            if (parent != null) { copy.transform.AttachSilently(parent); }
+            if (parent != null) copy.transform.AttachSilently(parent);
+            if (copy.transform is RectTransform) order.Add(new KeyValuePair<Component, Component>(original.transform, copy.transform));
             foreach (var c in original.components)
             {
                 if (c is Transform) continue;

@@ -5,23 +5,21 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double timeD, unscaledTimeD, fixedTimeD, levelLoadTime;
+        internal static double timeD, unscaledTimeD, fixedTimeD;
+        static float frameDelta;
 
         public static float time { get { return (float)timeD; } }
-        public static float unscaledTime { get { return (float)unscaledTimeD; } }
         public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
-        public static float timeSinceLevelLoad { get { return (float)(timeD - levelLoadTime); } }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)fixedTimeD; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         internal static void Reset()
         {
-            timeD = unscaledTimeD = fixedTimeD = levelLoadTime = 0;
+            timeD = unscaledTimeD = fixedTimeD = 0;
             deltaTime = unscaledDeltaTime = smoothDeltaTime = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
@@ -33,7 +31,7 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTimeD += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = frameDelta = dt * timeScale;
             timeD += deltaTime;
             smoothDeltaTime = frameCount == 1 ? deltaTime : smoothDeltaTime * 0.8f + deltaTime * 0.2f;
         }
@@ -46,12 +44,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void EndFixedSteps()
-        {
-            deltaTime = unscaledDeltaTime * timeScale;
-        }
-
-        internal static void LevelLoaded() { levelLoadTime = timeD; }
+        internal static void EndFixedSteps() { deltaTime = frameDelta; }
     }
 
     public static class Screen
@@ -61,12 +54,6 @@ namespace UnityEngine
         public static bool lockCursor { get; set; }
         public static int sleepTimeout { get; set; } = -2;
         internal static void Reset() { width = 1280; height = 720; lockCursor = false; sleepTimeout = -2; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
@@ -82,17 +69,10 @@ namespace UnityEngine
             lock (gate) Console.WriteLine(prefix + (message == null ? "Null" : message.ToString()).Replace("\r", "").Replace("\n", " | "));
         }
         public static void Log(object message) { Print("", message); }
-        public static void Log(object message, Object context) { Print("", message); }
         public static void LogWarning(object message) { Print("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Print("Warning: ", message); }
         public static void LogError(object message) { Print("Error: ", message); }
-        public static void LogError(object message, Object context) { Print("Error: ", message); }
         public static void LogException(Exception exception) { Print("Exception: ", exception); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -34,14 +32,13 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             if (newParent == parentTransform) return;
             for (var p = newParent; p != null; p = p.parentTransform) if (p == this) return;
@@ -64,9 +61,7 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public bool IsChildOf(Transform other) { for (var t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
         internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
@@ -97,29 +92,7 @@ namespace UnityEngine
             var v = Quaternion.Inverse(localRot) * (inParent - localPos);
             return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRot = localRot * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void Translate(Vector3 translation) { position += rotation * translation; }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
-        }
+        public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
 
         internal void AttachSilently(Transform p) { parentTransform = p; p.children.Add(this); }
         internal void CopyPoseFrom(Transform other)
@@ -139,8 +112,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
     }
 }
