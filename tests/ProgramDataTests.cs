@@ -15,14 +15,6 @@ using UIText = UnityEngine.UI.Text;
 // Issue 4: Program's static data offline and online, the config file, and localized tooltips.
 public class ProgramDataTests
 {
-    static string Repo()
-    {
-        var dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "src", "Assembly-CSharp.csproj")))
-            dir = Path.GetDirectoryName(dir);
-        return dir;
-    }
-
     static string EmptyDir()
     {
         var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -33,7 +25,7 @@ public class ProgramDataTests
     static void Start(string dataPath = null)
     {
         EngineHost.Reset();
-        EngineHost.DataPath = dataPath ?? Path.Combine(Repo(), "src");
+        EngineHost.DataPath = dataPath ?? Path.Combine(World.Repo, "src");
         EngineHost.PlayerPrefsPath = Path.GetTempFileName();
         Accessor.StaticData = null;
     }
@@ -111,7 +103,7 @@ public class ProgramDataTests
     public void OnlineDataComesFromTheSheetOfTheConfig()
     {
         Start();
-        Online(Path.Combine(Repo(), "stubs", "SheetsService", "sheets"));
+        Online(Path.Combine(World.Repo, "stubs", "SheetsService", "sheets"));
         Assert.Equal("Nod to start (from the sheet)", Text("tooltip_nod"));
         Assert.Equal(5, Accessor.StaticData.Settings.TotalShots);
     }

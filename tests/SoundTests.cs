@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using App.Controllers.Dialogs;
 using App.Data;
@@ -14,11 +13,7 @@ public class SoundTests
 
     static void Start()
     {
-        EngineHost.Reset();
-        var dir = Path.GetDirectoryName(typeof(SoundTests).Assembly.Location);
-        while (!File.Exists(Path.Combine(dir, "src", "Assembly-CSharp.csproj")))
-            dir = Path.GetDirectoryName(dir);
-        EngineHost.DataPath = Path.Combine(dir, "src");
+        World.Reset();
         Sound.UIVolume = Sound.VoiceVolume = Sound.MusicVolume = 1f;
     }
 

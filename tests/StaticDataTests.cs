@@ -11,11 +11,8 @@ public class StaticDataTests
 {
     static StaticData Shipped()
     {
-        var dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "src", "Assembly-CSharp.csproj")))
-            dir = Path.GetDirectoryName(dir);
         StaticData data;
-        Assert.True(Program.LoadStaticData(File.ReadAllText(Path.Combine(dir, "src", "Resources", "data.json")), out data));
+        Assert.True(Program.LoadStaticData(File.ReadAllText(Path.Combine(World.Repo, "src", "Resources", "data.json")), out data));
         return data;
     }
 
