@@ -1,4 +1,5 @@
 using System.IO;
+using Unity.Components.Logs;
 using UnityEngine;
 
 namespace ResourcesManager
@@ -22,11 +23,13 @@ namespace ResourcesManager
             var fullPath = Path.Combine(Application.dataPath, path);
             if (!File.Exists(fullPath))
             {
+                Log.Warning("'{0}' not found beside the build", path);
                 text = string.Empty;
                 return false;
             }
 
             text = File.ReadAllText(fullPath);
+            Log.Debug("'{0}' loaded from beside the build", path);
             return true;
         }
     }
