@@ -147,6 +147,25 @@ public class GeometryTests
     }
 
     [Fact]
+    public void SplinePointsAddedRemovedAndDestroyed()
+    {
+        EngineHost.Reset();
+        var spline = Widget(Vector3.zero, new Vector3(10, 0, 0)).Spline;
+
+        spline.AddPoint();
+        Near(new Vector3(20, 0, 0), spline.Nodes[2].position);
+        spline.AddPoint(new Vector3(20, 0, 10));
+        Assert.Equal("Node3", spline.Nodes[3].name);
+        spline.RemovePoint(0);
+        Near(new Vector3(10, 0, 0), spline.GetPositionAt(0));
+        Object.Destroy(spline.Nodes[2].gameObject);
+        EngineHost.Step();
+        spline.RebuildCurve();
+        Assert.Equal(3, spline.Nodes.Count);
+        Assert.Equal(3 * 17, spline.Cache.Count);
+    }
+
+    [Fact]
     public void LevelControllerSpawnsAnEnemyOnTheTrackRing()
     {
         EngineHost.Reset();
