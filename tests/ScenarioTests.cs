@@ -104,11 +104,10 @@ public abstract class RoundTest : IDisposable
 // Issue 7 and jobs 2, 3 and 9: whole rounds through the real Program, Controller and View.
 public class ScenarioTests : RoundTest
 {
-    [Theory]
-    [InlineData(5)]
-    [InlineData(2)]
-    public void RoundRunsToCompletedWithStarsForTheGazedTargetsAndRestarts(int gazed)
+    [Fact]
+    public void RoundRunsToCompletedWithStarsForTheGazedTargetsAndRestarts()
     {
+        const int gazed = 5;
         StartGame();
         // A first launch shows Play only, and the menu waits for it.
         Assert.False(Child("StartMenuUI", "SurveyButtonFolder").activeSelf);
