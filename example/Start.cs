@@ -14,12 +14,12 @@ namespace Example
         const float Frame = 1f / 60f;
 
         static Transform _lookAt;
+        static float _timeLimit = 600f;
 
         public static int Main(string[] args)
         {
             string inputPath = null;
             var offline = false;
-            var timeLimit = 600f;
             var prefs = Path.Combine(Path.GetTempPath(), "gaze-shooter-prefs.txt");
             for (int i = 0; i < args.Length; i++)
             {
@@ -28,7 +28,7 @@ namespace Example
                     case "--offline": offline = true; break;
                     case "--sheets": GoogleDocs.GSLoader.UrlFormat = args[++i]; break;
                     case "--prefs": prefs = args[++i]; break;
-                    case "--time-limit": timeLimit = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+                    case "--time-limit": _timeLimit = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
                     default: inputPath = args[i]; break;
                 }
             }
@@ -42,7 +42,7 @@ namespace Example
 
             var input = inputPath == null ? Console.In : new StreamReader(inputPath);
             string line;
-            while ((line = input.ReadLine()) != null && !Stopped(timeLimit))
+            while ((line = input.ReadLine()) != null && !Stopped())
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
@@ -55,9 +55,9 @@ namespace Example
             return 0;
         }
 
-        static bool Stopped(float timeLimit)
+        static bool Stopped()
         {
-            return EngineHost.QuitRequested || Time.realtimeSinceStartup >= timeLimit;
+            return EngineHost.QuitRequested || Time.realtimeSinceStartup >= _timeLimit;
         }
 
         static bool Perform(string[] action)
@@ -130,7 +130,7 @@ namespace Example
 
         static void Run(float seconds)
         {
-            for (float t = 0; t < seconds - Frame / 2 && !EngineHost.QuitRequested; t += Frame)
+            for (float t = 0; t < seconds - Frame / 2 && !Stopped(); t += Frame)
                 Step();
         }
 
