@@ -60,13 +60,21 @@ public class ProgramDataTests
         return value;
     }
 
-    static string Online(string folder)
+    /// <summary>
+    /// A port on this machine that nothing listens on.
+    /// </summary>
+    internal static int FreePort()
     {
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
         var port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
+        return port;
+    }
 
+    static string Online(string folder)
+    {
+        var port = FreePort();
         var server = new SheetsServer();
         server.Start(port, folder);
         var format = GSLoader.UrlFormat;
@@ -156,5 +164,35 @@ public class ProgramDataTests
         EngineHost.Step();
         Assert.True(text.enabled);
         Assert.Equal("Hold your gaze on a target to charge it", text.text);
+    }
+}
+
+// Issue 13: with the spreadsheet service down, the default data carries a whole round.
+public class DefaultDataRoundTests : RoundTest
+{
+    [Fact]
+    public void RoundOnDefaultDataGoesPastAShotToCompleted()
+    {
+        var format = GSLoader.UrlFormat;
+        try
+        {
+            GSLoader.UrlFormat = "http://127.0.0.1:" + ProgramDataTests.FreePort() + "/sheets/{0}";
+            StartGame(scene: () => UnityEngine.Object.FindObjectOfType<Program>().Offline = false);
+        }
+        finally
+        {
+            GSLoader.UrlFormat = format;
+        }
+        Assert.Contains("using default data", Log.ToString());
+        Click("StartMenuUI/PlayButtonFolder/PlayButton");
+        Run(4);
+        Nod();
+        Assert.True(EngineHost.RunUntil(() => State == ScenarioState.Gameplay, 5));
+        Run(1.5f, "Target1");
+        Assert.Equal(1, Accessor.Model.Shots);
+        Head.localRotation = Quaternion.identity;
+        Assert.True(EngineHost.RunUntil(() => State == ScenarioState.Feedback, 40));
+        Assert.Equal(0, Accessor.Model.StarsCount);
+        Assert.DoesNotContain("Exception", Log.ToString());
     }
 }

@@ -37,6 +37,9 @@ namespace App.Data
         public StaticData() {
             _starsTexts = new Dictionary<int, List<string>>(5);
             Texts = new List<Text>();
+            Settings = new Settings();
+            Dialogs = new List<Dialog>();
+            Scores = new List<ScoreItem>();
             DialogsOverrides = new Dictionary<string, string>();
         }
 
