@@ -53,6 +53,8 @@ public class DialogsTests : RoundTest
     {
         var dialogs = Dialogs();
         dialogs.StartCoroutine(dialogs.PlayFromToDialogs("A", "D"));
+        // A second run asked for while the first plays is not played.
+        dialogs.StartCoroutine(dialogs.PlayFromToDialogs("C", "D"));
         Assert.Equal(new[] { "A" }, _played);
         Assert.False(Done(dialogs.WaitForStateTransition()));
         EngineHost.Run(1.05f);

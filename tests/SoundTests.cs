@@ -36,20 +36,23 @@ public class SoundTests
         var data = new StaticData();
         data.Settings = new Settings();
         var dialog = new Dialog { Id = Voice };
-        data.Dialogs = new System.Collections.Generic.List<Dialog> { dialog };
+        data.Dialogs = new System.Collections.Generic.List<Dialog> { dialog, new Dialog { Id = "Silent", Duration = 2, NoSound = true } };
         var dialogs = new GameObject("Dialogs").AddComponent<DialogsManager>();
         dialogs.Init(model, data);
 
-        dialogs.StartCoroutine(dialogs.PlayFromToDialogs(Voice, Voice));
+        dialogs.StartCoroutine(dialogs.PlayFromToDialogs(Voice, "Silent"));
         var voice = PlayingOne(Voice);
         EngineHost.Run(0.95f);
         Assert.Same(dialog, model.CurrentDialog);
         Assert.True(voice.isPlaying);
 
         // The clip's second, then the break between voiced lines.
-        Assert.True(EngineHost.RunUntil(() => model.CurrentDialog == null, 1f));
+        Assert.True(EngineHost.RunUntil(() => model.CurrentDialog != dialog, 1f));
         Assert.InRange(Time.time, 1f + data.Settings.DialogSoundsBreakLength, 1.3f);
         Assert.True(voice == null);
+        // The silent line after it lasts its own duration.
+        Assert.False(EngineHost.RunUntil(() => model.CurrentDialog == null, 1.9f));
+        Assert.True(EngineHost.RunUntil(() => model.CurrentDialog == null, 0.2f));
     }
 
     [Fact]

@@ -112,6 +112,7 @@ namespace App.Controllers.Dialogs {
 
             if (!_isTransitionDone) {
                 Log.Debug("dialogs: unable to play new dialogs seq, last not ended yet");
+                yield break;
             }
 
             if (!_showDialogs) {
@@ -151,6 +152,7 @@ namespace App.Controllers.Dialogs {
                 _model.CurrentDialog = currentDialog;
                 Log.Debug("playing dialog '{0}'", currentDialog.Id);
 
+                _clip = null;
                 if (!currentDialog.NoSound) {
                     _clip = Sound.PlayVoice(DialogVoicePath(currentDialog));
                 }
