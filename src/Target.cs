@@ -129,6 +129,7 @@ public class Target : MonoBehaviour
 		if (State == TargetState.InActivation) 
 		{
 			ChangeState (TargetState.Activated);
+			UpdateProgressView ();
 			TryToUnsubscribe ();
 			EventHelper.Invoke (OnActivated, this);			
 		}

@@ -79,9 +79,10 @@ public class TriggeredTarget : MonoBehaviour
 
             if (Progress >= 1)
             {
-                // Set before the events so Progress reads 0 afterwards and StopActivation does not
-                // also report an interruption.
+                // Set before the events so Progress reads 0 afterwards; activation ends first so
+                // StopActivation does not also report an interruption.
                 _holdLength = -1;
+                _activation = false;
                 EventHelper.Invoke(ActivationCompleted, this);
                 StopActivation();
             }
@@ -118,8 +119,8 @@ public class TriggeredTarget : MonoBehaviour
         {
             _activation = false;
 
-            // Only an unfinished hold counts as interrupted; a completed one has already reset the
-            // hold length.
+            // Only an unfinished hold counts as interrupted; a completed one has already ended the
+            // activation.
             if (Progress < 1)
             {
                 _holdLength = -1;

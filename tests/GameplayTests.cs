@@ -73,6 +73,7 @@ public class GameplayTests
         EngineHost.Run(0.4f);
 
         Assert.Equal(1, activated);
+        Assert.Equal(Target.TargetState.Activated, target.State);
     }
 
     [Fact]
