@@ -75,6 +75,8 @@ public class Target : MonoBehaviour
 		}
 
 		_ttarget = Utils.Accessor.GetOrCreate<TriggeredTarget> (child.gameObject);
+		_ttarget.ActivationDelay = ActivationDelay;
+		_ttarget.ActivationDuration = ActivationDuration;
 		_ttarget.ActivationUpdated += OnProgressUpdated;
 		_ttarget.ActivationStarted += TurnOnActivation;
 		_ttarget.ActivationInterrupted += TurnOffActivation;

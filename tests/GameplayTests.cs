@@ -59,6 +59,7 @@ public class GameplayTests
         World.Reset();
         var head = Camera(Vector3.forward);
         var target = World.Add<Target>("Target", new Vector3(0, 0, 200));
+        target.ActivationDelay = 0.3f;
         var activated = 0;
         target.OnActivated += t => activated++;
 
@@ -68,7 +69,8 @@ public class GameplayTests
         EngineHost.Run(0.1f);
         Assert.Equal(Target.TargetState.Active, target.State);
         head.rotation = Quaternion.LookRotation(Vector3.forward);
-        EngineHost.Run(0.8f);
+        // The target's delay and duration hold: 1.3 s.
+        EngineHost.Run(1.1f);
         Assert.Equal(0, activated);
         EngineHost.Run(0.4f);
 
