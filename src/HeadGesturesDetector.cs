@@ -99,6 +99,8 @@ public class HeadGesturesDetector : MonoBehaviour
 	{
 		Log.Debug("detector: enabled");
 		_keys.Clear();
+		_gestureDetected = false;
+		_lastGestures = HeadGesture.None;
 		_isRecording = true;
 	}
 

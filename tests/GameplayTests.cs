@@ -37,6 +37,11 @@ public class GameplayTests
         detector.StartCoroutine(Nodding(detector.transform, 0));
 
         Assert.True(EngineHost.RunUntil(waited, 1.5f));
+        // Stopped and started again, the detector waits for a new nod.
+        detector.StopDetection();
+        detector.StartDetection();
+        waited = World.Runs(detector, detector.WaitForGesture(HeadGesturesDetector.HeadGesture.Nod, 0));
+        Assert.False(EngineHost.RunUntil(waited, 0.5f));
     }
 
     [Fact]
