@@ -73,11 +73,15 @@ public class TargetsContainer : MonoBehaviour
 		Log.Debug ("spawning {0}/{1} from {2}", initlist.Count, list.Count, name);
 		foreach (var mt in list) 
 		{
-			if (mt.name.Contains ("Default")) 
+			if (mt.name.Contains ("Default") && !initlist.Contains (mt) && initlist.Count > 0) 
 			{
-				// Targets named "Default" replace a random pick, so they are always kept; two
-				// Defaults can overwrite each other.
-				initlist [Random.Range (0, initlist.Count)] = mt;
+				// Targets named "Default" replace a random pick, so they are kept whenever any is
+				// picked; two Defaults can overwrite each other. A replaced pick that the loop has
+				// already passed is destroyed here.
+				var slot = Random.Range (0, initlist.Count);
+				if (list.IndexOf (initlist [slot]) < list.IndexOf (mt))
+					Destroy (initlist [slot].gameObject);
+				initlist [slot] = mt;
 			}
 			if (!initlist.Contains (mt)) 
 			{

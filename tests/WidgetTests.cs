@@ -189,5 +189,21 @@ public class WidgetTests
         Assert.Contains(picked, t => t.name == "TargetDefault");
         Assert.All(picked, t => Assert.Equal(4f, t.ActivationDuration));
         Assert.Equal(2, container.transform.childCount);
+
+        // A Default after the picks: each seed keeps just the two returned, Default among them.
+        for (int seed = 0; seed < 8; seed++)
+        {
+            Random.InitState(seed);
+            foreach (Transform t in container.transform)
+                Object.Destroy(t.gameObject);
+            foreach (var name in new[] { "Target1", "Target2", "Target3", "TargetDefault" })
+                World.Make(name, container.transform, typeof(Target));
+            EngineHost.Step();
+            picked = container.TryToSpawn();
+            EngineHost.Step();
+            Assert.Equal(2, picked.Distinct().Count());
+            Assert.Contains(picked, t => t.name == "TargetDefault");
+            Assert.Equal(2, container.transform.childCount);
+        }
     }
 }
