@@ -108,7 +108,7 @@ public class OutlineEffect : MonoBehaviour
 			this._applyMat.SetTexture("_AlphaTex", temporary);
 			this._applyMat.SetFloat("_OutlineWidth", (float)this.OutlineWidth);
 			this._applyMat.color = this.OutlineColor;
-			Graphics.Blit(source, null, this._applyMat);
+			Graphics.Blit(source, destination, this._applyMat);
 		}
 		finally
 		{

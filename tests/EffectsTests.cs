@@ -93,6 +93,19 @@ public class EffectsTests
         Assert.Equal(8, part.layer);
     }
 
+    [Fact]
+    public void OutlineWritesTheFrameIntoTheCamerasTargetTexture()
+    {
+        World.Reset();
+        var cam = World.Add<Camera>("Main");
+        cam.targetTexture = new RenderTexture(640, 360, 24);
+        cam.gameObject.AddComponent<OutlineEffect>();
+        EngineHost.Step();
+
+        // The last effect of a camera gets its target texture as the destination; a blit to null goes to the screen.
+        Assert.Same(cam.targetTexture, RenderTexture.active);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine: Graphics, GL, Gizmos and GUILayer. They draw nothing; a blit hands its source to the material as Unity's does.
+// Stand-in for the Unity engine: Graphics, GL, Gizmos and GUILayer. They draw nothing; a blit hands its source to the material and makes its destination the active render texture, as Unity's does.
 namespace UnityEngine
 {
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { if (mat != null) mat.mainTexture = source; }
+        public static void Blit(Texture source, RenderTexture dest) { RenderTexture.active = dest; }
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { if (mat != null) mat.mainTexture = source; RenderTexture.active = dest; }
         public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) => Blit(source, dest, mat);
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera = null) { }
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }

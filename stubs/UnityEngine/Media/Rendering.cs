@@ -151,6 +151,7 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public bool isCubemap { get; set; }
         public bool useMipMap { get; set; }
+        public static RenderTexture active { get; set; }
 
         public void Release() { }
 
@@ -170,7 +171,7 @@ namespace UnityEngine
             else Debug.LogError("Attempting to release RenderTexture that was not gotten as a temp buffer");
         }
 
-        internal static void Reset() => pool.Clear();
+        internal static void Reset() { pool.Clear(); active = null; }
     }
 
     public class Sprite : Object { }
