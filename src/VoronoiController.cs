@@ -113,10 +113,8 @@ public class VoronoiController : MonoBehaviour {
             
         }
                 
-        // Drawn from Update as well as OnRenderObject, outside the camera's render pass.
+        // The background itself is drawn in OnRenderObject, inside the camera's render pass.
         if(bgMaterial != null && bgMesh != null) {
-            // Set the shader
-            bgMaterial.SetPass(0);
             bgMaterial.SetTexture("_DisplMap", displMap);    // Set Displacement on every pass, because it is overridden with the mask
             bgMaterial.SetFloat("_Width", Screen.width);
             bgMaterial.SetFloat("_Height", Screen.height);
@@ -125,16 +123,13 @@ public class VoronoiController : MonoBehaviour {
             bgMaterial.SetFloat("_RotX", rotDeltaX * -0.1f);
             bgMaterial.SetFloat("_RotY", rotDeltaY * 0.1f);
             bgMaterial.SetFloat("_Zoom", zoom);
-            
-            Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
         }
   
 	}
 
  public void OnRenderObject()
  {  
-     // bgMask is never assigned here, so this condition never passes and this path does not draw.
-     if(bgMaterial != null && bgMesh != null && bgMask != null) {
+     if(bgMaterial != null && bgMesh != null) {
             // Set the shader
             bgMaterial.SetPass(0);
             bgMaterial.SetTexture("_DisplMap", displMap);    // Set Displacement on every pass, because it is overridden with the mask

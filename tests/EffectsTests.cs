@@ -149,6 +149,21 @@ public class EffectsTests
     }
 
     [Fact]
+    public void VoronoiDrawsTheBackgroundInTheCamerasRenderPassOnly()
+    {
+        World.Reset();
+        var cam = World.Add<Camera>("Camera");
+        var go = World.Make("Background");
+        go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Voronoi"));
+        go.AddComponent<VoronoiController>();
+        EngineHost.Step();
+        EngineHost.Step();
+
+        // One draw a frame, each while the camera renders; none from Update.
+        Assert.Equal(new[] { cam, cam }, EngineHost.MeshesDrawnNow);
+    }
+
+    [Fact]
     public void UberRendersOneCubemapFacePerFrameIntoSpecEnv()
     {
         World.Reset();

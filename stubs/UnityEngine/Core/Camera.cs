@@ -24,6 +24,9 @@ namespace UnityEngine
             set { fixedAspect = value; }
         }
 
+        /// <summary>The camera being rendered, in OnRenderObject and OnRenderImage; null outside the render step.</summary>
+        public static Camera current { get; private set; }
+
         public static Camera main
         {
             get { return Engine.Objects.Where(g => g.CompareTag("MainCamera") && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled); }
@@ -56,6 +59,7 @@ namespace UnityEngine
             foreach (var cam in cameras)
             {
                 if (!cam.isActiveAndEnabled) continue;
+                current = cam;
                 foreach (var mb in Engine.Live().ToArray()) Messages.Send(mb, "OnRenderObject");
                 var effects = cam.gameObject.components.OfType<MonoBehaviour>().Where(m => m.isActiveAndEnabled && Messages.Has(m, "OnRenderImage")).ToArray();
                 if (effects.Length == 0) continue;
@@ -70,6 +74,7 @@ namespace UnityEngine
                     source = dest;
                 }
             }
+            current = null;
         }
     }
 }

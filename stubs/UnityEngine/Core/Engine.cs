@@ -35,6 +35,8 @@ namespace UnityEngine
             EventSystems.ExecuteEvents.Execute(target, new EventSystems.PointerEventData(EventSystems.EventSystem.current), EventSystems.ExecuteEvents.pointerClickHandler);
         }
         public static void SetStateLength(string stateName, float seconds) { Animator.SetStateLength(stateName, seconds); }
+        /// <summary>The camera of each Graphics.DrawMeshNow since the reset; null for a draw outside a render pass.</summary>
+        public static IReadOnlyList<Camera> MeshesDrawnNow { get { return Graphics.DrawnNow; } }
     }
 
     internal static class Engine

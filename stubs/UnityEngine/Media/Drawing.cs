@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Graphics, GL, Gizmos and GUILayer. They draw nothing; a blit hands its source to the material and makes its destination the active render texture, as Unity's does.
+// Stand-in for the Unity engine: Graphics, GL, Gizmos and GUILayer. They draw nothing; a blit hands its source to the material and makes its destination the active render texture, as Unity's does; an immediate mesh draw is kept with the camera it went into.
 namespace UnityEngine
 {
     public static class Graphics
@@ -7,7 +7,10 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { if (mat != null) mat.mainTexture = source; RenderTexture.active = dest; }
         public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) => Blit(source, dest, mat);
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera = null) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
+        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { DrawnNow.Add(Camera.current); }
+
+        // The camera each immediate draw went into (null when drawn outside a render pass), for the host.
+        internal static readonly System.Collections.Generic.List<Camera> DrawnNow = new System.Collections.Generic.List<Camera>();
     }
 
     public static class GL

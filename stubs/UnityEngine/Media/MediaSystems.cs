@@ -19,6 +19,7 @@ namespace UnityEngine
         public static void Reset()
         {
             RenderTexture.Reset();
+            Graphics.DrawnNow.Clear();
             Shader.Reset();
             Animator.ResetStateLengths();
             AudioListener.pause = false;
