@@ -130,8 +130,6 @@ public class VoronoiController : MonoBehaviour {
  public void OnRenderObject()
  {  
      if(bgMaterial != null && bgMesh != null) {
-            // Set the shader
-            bgMaterial.SetPass(0);
             bgMaterial.SetTexture("_DisplMap", displMap);    // Set Displacement on every pass, because it is overridden with the mask
             bgMaterial.SetFloat("_Width", Screen.width);
             bgMaterial.SetFloat("_Height", Screen.height);
@@ -140,6 +138,8 @@ public class VoronoiController : MonoBehaviour {
             bgMaterial.SetFloat("_RotY", rotDeltaY * 0.1f);
             bgMaterial.SetFloat("_Zoom", zoom);
             
+            // Set the shader
+            bgMaterial.SetPass(0);
             Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
         }
  }

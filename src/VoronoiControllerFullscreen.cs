@@ -113,7 +113,6 @@ public class VoronoiControllerFullscreen : MonoBehaviour {
      // Called after each camera renders, so with several cameras the background is drawn once per
      // camera.
      if(bgMaterial != null && bgMesh != null) {
-            bgMaterial.SetPass(0);
             bgMaterial.SetTexture("_DisplMap", displMap);   
             bgMaterial.SetFloat("_Width", Screen.width);
             bgMaterial.SetFloat("_Height", Screen.height);
@@ -123,6 +122,7 @@ public class VoronoiControllerFullscreen : MonoBehaviour {
             bgMaterial.SetFloat("_RotY", rotDeltaY * 0.1f);
             bgMaterial.SetFloat("_Zoom", zoom);
             
+            bgMaterial.SetPass(0);
             Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
         }
  }
