@@ -93,8 +93,7 @@ public class RaysController : MonoBehaviour
 
 
     /// <summary>
-    /// Only three of the four shared materials are destroyed here; the blur material stays alive
-    /// across disable and enable.
+    /// All four shared materials are destroyed here; the getters rebuild them on next use.
     /// </summary>
     protected void OnDisable()
     {
@@ -105,6 +104,10 @@ public class RaysController : MonoBehaviour
         if (m_Material2)
         {
             DestroyImmediate(m_Material2);
+        }
+        if (m_MaterialBlur)
+        {
+            DestroyImmediate(m_MaterialBlur);
         }
 
         if (m_MaterialF)
