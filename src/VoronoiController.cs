@@ -143,4 +143,8 @@ public class VoronoiController : MonoBehaviour {
             Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
         }
  }
+
+    void OnDestroy () {
+        Destroy(bgMesh);
+    }
 }

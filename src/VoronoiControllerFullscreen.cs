@@ -126,4 +126,8 @@ public class VoronoiControllerFullscreen : MonoBehaviour {
             Graphics.DrawMeshNow(bgMesh, Matrix4x4.identity);
         }
  }
+
+    void OnDestroy () {
+        Destroy(bgMesh);
+    }
 }
