@@ -75,9 +75,6 @@ public class StateObjectsSwitcher : ActiveComponent
         if (_objects.TryGetValue(state, out r))
         {
             SwitchObjects(r, enabled);
-            // Each state's group is removed after first use, so returning to a state later
-            // switches nothing.
-            _objects.Remove(state);
         }
         // Returns null when the state has no entries, which makes the next change skip the
         // _lastEnabled step.
@@ -92,6 +89,9 @@ public class StateObjectsSwitcher : ActiveComponent
                 // Disabling is always immediate; items with no delays are set active at once.
                 if (item.EnableAfter == 0 && item.DisableAfter == 0 || !enabled)
                 {
+                    // Disabling also cancels the item's pending jobs, so a state left early is
+                    // not switched on by them later.
+                    _jobs.RemoveAll(j => j.Item == item);
                     item.Object.SetActive(enabled);
                     continue;
                 }
@@ -109,7 +109,7 @@ public class StateObjectsSwitcher : ActiveComponent
                     {
                         item.Object.SetActive(enabled);
                     }
-                    // Scheduled jobs are not cancelled by a later state change and still fire.
+                    // Scheduled jobs are cancelled when the state's objects are switched off.
                     _jobs.Add(new SwitchJob { Time = Time.time + item.DisableAfter, Mode = false, Item = item });
                 }
             }

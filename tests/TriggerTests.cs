@@ -133,6 +133,12 @@ public class TriggerTests
 
         model.UpdateState(ScenarioState.MovingToExit);
         Assert.False(now.activeSelf || late.activeSelf);
+        // Back in the state its group switches again; left early, its pending jobs are dropped.
+        model.UpdateState(ScenarioState.Gameplay);
+        Assert.True(now.activeSelf);
+        model.UpdateState(ScenarioState.MovingToExit);
+        EngineHost.Run(1.2f);
+        Assert.False(late.activeSelf);
     }
 
     [Fact]
