@@ -119,12 +119,14 @@ public class BindContainer
 				var obj = GetObject(bind.Path, field.FieldType);
 
 				// CreateIfNotExist only adds the component when the path itself resolves; if
-				// nothing exists at the path, p is null here.
+				// nothing exists at the path, nothing is created and the bind fails below.
 				if (obj == null && bind.CreateIfNotExist) {
 					var p = GetObject<Transform>(bind.Path);
-					obj = p.gameObject.AddComponent(field.FieldType);
+					if (p != null) {
+						obj = p.gameObject.AddComponent(field.FieldType);
 
-					Log.Debug("'{0}' at '{1}' not found, creating new", field.FieldType.Name, bind.Path);
+						Log.Debug("'{0}' at '{1}' not found, creating new", field.FieldType.Name, bind.Path);
+					}
 				}
 				
 				// The field is assigned even when the lookup fails, which overwrites any previous

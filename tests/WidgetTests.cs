@@ -107,6 +107,7 @@ public class WidgetTests
         [Bind("Panel/Icon")] internal Image Icon;
         [Bind("Panel/Missing")] internal Image Missing;
         [Bind("Panel/Label", true)] internal Text Label;
+        [Bind("Panel/Nowhere", true)] internal Text Nowhere;
     }
 
     [Fact]
@@ -121,6 +122,7 @@ public class WidgetTests
         Assert.Null(binds.Missing);
         Assert.NotNull(binds.Label);
         Assert.Same(label.GetComponent<Text>(), binds.Label);
+        Assert.Null(binds.Nowhere);
     }
 
     [Fact]
