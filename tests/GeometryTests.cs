@@ -157,12 +157,14 @@ public class GeometryTests
         spline.AddPoint(new Vector3(20, 0, 10));
         Assert.Equal("Node3", spline.Nodes[3].name);
         spline.RemovePoint(0);
+        spline.UpdateCurve();
+        Assert.Equal(3, spline.Nodes.Count);
         Near(new Vector3(10, 0, 0), spline.GetPositionAt(0));
         Object.Destroy(spline.Nodes[2].gameObject);
         EngineHost.Step();
         spline.RebuildCurve();
-        Assert.Equal(3, spline.Nodes.Count);
-        Assert.Equal(3 * 17, spline.Cache.Count);
+        Assert.Equal(2, spline.Nodes.Count);
+        Assert.Equal(2 * 17, spline.Cache.Count);
     }
 
     [Fact]

@@ -116,6 +116,7 @@ namespace Utils.Splines
 
         public void RemovePoint(int index)
         {
+            Object.DestroyImmediate(_nodes[index].gameObject);
             _nodes.RemoveAt(index);
         }
 
