@@ -7,12 +7,21 @@ public class TransformHardLink : MonoBehaviour
 
     Vector3 _lastPos;
     Vector3 _lastRot;
+    Transform _linked;
 
     void Update()
     {
         if(Parent==null)
         {
             return;
+        }
+
+        // A newly set parent starts from its current pose, so the first frame moves nothing.
+        if (_linked != Parent)
+        {
+            _linked = Parent;
+            _lastPos = Parent.position;
+            _lastRot = Parent.rotation.eulerAngles;
         }
         
         // Moves this object opposite to the parent's movement since the last frame, so it keeps

@@ -103,14 +103,17 @@ public class HeadTests
     {
         World.Reset();
         var parent = World.Make("Rig");
+        parent.transform.position = new Vector3(1, 0, 1);
+        parent.transform.rotation = Quaternion.Euler(0, 10, 0);
         var link = World.Make("Horizon", parent.transform).AddComponent<TransformHardLink>();
+        link.transform.position = parent.transform.position;
         link.Parent = parent.transform;
         EngineHost.Step();
         parent.transform.position = new Vector3(5, 0, 2);
         parent.transform.rotation = Quaternion.Euler(0, 30, 0);
         EngineHost.Step();
 
-        Near(Vector3.zero, link.transform.position);
+        Near(new Vector3(1, 0, 1), link.transform.position);
         Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, link.transform.rotation), 2);
     }
 
