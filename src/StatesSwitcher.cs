@@ -34,9 +34,9 @@ public class StatesSwitcher : MonoBehaviour
                 if(!_switchers.ContainsKey(item.Trigger))
                 {
                     _switchers.Add(item.Trigger, new List<StateSwitch>());
+                    item.Trigger.OnEnter += OnTrigger;
                 }
                 _switchers[item.Trigger].Add(item);
-                item.Trigger.OnEnter += OnTrigger;
             }
         }
     }
@@ -56,6 +56,8 @@ public class StatesSwitcher : MonoBehaviour
 
     void OnDestroy()
     {
+        foreach (var trigger in _switchers.Keys)
+            trigger.OnEnter -= OnTrigger;
     }
 
     void Update()

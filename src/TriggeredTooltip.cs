@@ -61,4 +61,19 @@ public class TriggeredTooltip : MonoBehaviour
 
         
     }
+
+    void OnDestroy()
+    {
+        if (AimTrigger != null)
+        {
+            AimTrigger.OnEnter -= OnTriggerEnabled;
+            AimTrigger.OnExit -= OnTriggerDisabled;
+        }
+
+        if (BBTrigger != null)
+        {
+            BBTrigger.OnEnter -= OnTriggerEnabled;
+            BBTrigger.OnExit -= OnTriggerDisabled;
+        }
+    }
 }
