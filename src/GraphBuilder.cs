@@ -39,8 +39,8 @@ public class GraphBuilder : MonoBehaviour
             node.name = "Node" + index;
             Nodes.Add(gnode);
             gnode.Node = _graph.AddNode(node.position);
-            // Subscribes on every rebuild; OnOpened unsubscribes itself first, so a node that
-            // opens handles the event once.
+            // Subscribes once per node however often the graph is rebuilt.
+            gnode.OnOpened -= OnOpened;
             gnode.OnOpened += OnOpened;
 
             index++;
