@@ -125,9 +125,9 @@ public class ActivityTrigger : MonoBehaviour
                 activate = false;
             }
 
-            // Uses activeInHierarchy, so a child under an inactive parent still counts as inactive
-            // and gets SetActive(true), though it stays hidden until the parent is active.
-            if (obj.activeInHierarchy != activate)
+            // Uses activeSelf, so an object under an inactive parent is switched too, though it
+            // stays hidden until the parent is active.
+            if (obj.activeSelf != activate)
             {
                 obj.SetActive(activate);
             }

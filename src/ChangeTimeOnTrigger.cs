@@ -32,9 +32,9 @@ public class ChangeTimeOnTrigger : MonoBehaviour
     {
         if (_switching)
         {
-            // Eases the global time scale toward TimeValue at Speed units per real-scaled second;
-            // it never resets afterwards.
-            Time.timeScale = Mathf.MoveTowards(Time.timeScale, TimeValue, Time.deltaTime * Speed);
+            // Eases the global time scale toward TimeValue at Speed units per real second; it
+            // never resets afterwards.
+            Time.timeScale = Mathf.MoveTowards(Time.timeScale, TimeValue, Time.unscaledDeltaTime * Speed);
             // MoveTowards lands exactly on the target, so this equality ends the ramp.
             if (Time.timeScale == TimeValue)
             {

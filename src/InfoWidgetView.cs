@@ -56,7 +56,7 @@ public class InfoWidgetView : MonoBehaviour
 		if (_active) {
 			// Both counters reach their targets in about CountersFillingTime seconds, because each
 			// step is deltaTime/time of the full value.
-			_sv = UnityUtils.MoveTowards(_sv, SecondValue, (ulong)Mathf.RoundToInt(Time.deltaTime * SecondValue / CountersFillingTime));
+			_sv = UnityUtils.MoveTowards(_sv, SecondValue, (ulong)Math.Round(Time.deltaTime * SecondValue / CountersFillingTime));
 			_fv = Mathf.MoveTowards(_fv, FirstValue, Time.deltaTime * FirstValue / CountersFillingTime);
 			FormattedText.text = string.Format(_pattern, Mathf.RoundToInt(_fv), _sv);
 

@@ -109,7 +109,7 @@ namespace Utils {
         }
 
         public static T GetOrCreate<T>(GameObject baseObject) where T : Component {
-            T found = baseObject.GetComponent<T>();
+            T found = baseObject != null ? baseObject.GetComponent<T>() : null;
             if (found == null && baseObject != null) {
                 found = baseObject.AddComponent<T>();
             }
