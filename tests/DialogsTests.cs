@@ -7,7 +7,7 @@ using App.Models;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5 and 6: DialogsManager's runs of silent lines, and the logic events that start them.
+// DialogsManager's runs of silent lines, and the logic events that start them.
 public class DialogsTests : RoundTest
 {
     readonly Model _model = new Model();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Utils;
 using Xunit;
 
-// Issue 8 and job 8: donations through the promo's buttons, the shop and the billing stand-in.
+// Donations through the promo's buttons, the shop and the billing stand-in.
 public class DonationTests : RoundTest
 {
     const string TierKey = "R1_PAYMENT_TIER";

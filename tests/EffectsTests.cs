@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the image effects, each run by the camera render step of a small scene.
+// The image effects, each run by the camera render step of a small scene.
 public class EffectsTests
 {
     const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;

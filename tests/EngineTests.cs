@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Utils;
 using Xunit;
 
-// Issue 3: the engine stand-in runs the game's scripts, each in a small scene.
+// The engine stand-in runs the game's scripts, each in a small scene.
 public class EngineTests
 {
     [Fact]

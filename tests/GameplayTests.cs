@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 4 and 7: the nod, and gaze turned into target activations, clicks, shots and charges.
+// The nod, and gaze turned into target activations, clicks, shots and charges.
 public class GameplayTests
 {
     static Transform Camera(Vector3 lookAt)

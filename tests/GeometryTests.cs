@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Utils.Splines;
 using Xunit;
 
-// Issue 6: pathfinding, splines and particle scaling through the scripts that use them.
+// Pathfinding, splines and particle scaling through the scripts that use them.
 public class GeometryTests
 {
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)

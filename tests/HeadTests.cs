@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: the head and camera scripts in small scenes.
+// The head and camera scripts in small scenes.
 public class HeadTests
 {
     static void Near(Vector3 expected, Vector3 actual)

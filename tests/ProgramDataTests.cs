@@ -12,7 +12,7 @@ using Utils;
 using Xunit;
 using UIText = UnityEngine.UI.Text;
 
-// Issue 4: Program's static data offline and online, the config file, and localized tooltips.
+// Program's static data offline and online, the config file, and localized tooltips.
 public class ProgramDataTests
 {
     static string EmptyDir()
@@ -167,7 +167,7 @@ public class ProgramDataTests
     }
 }
 
-// Issue 13: with the spreadsheet service down, the default data carries a whole round.
+// With the spreadsheet service down, the default data carries a whole round.
 public class DefaultDataRoundTests : RoundTest
 {
     [Fact]

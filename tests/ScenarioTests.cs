@@ -101,7 +101,7 @@ public abstract class RoundTest : IDisposable
     }
 }
 
-// Issue 7 and jobs 2, 3 and 9: whole rounds through the real Program, Controller and View.
+// Whole rounds through the real Program, Controller and View.
 public class ScenarioTests : RoundTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using Utils;
 using Utils.Splines;
 using Xunit;
 
-// Issue 9: each slip mended in place, shown through the script that had it.
+// Each slip mended in place, shown through the script that had it.
 public class SlipsTests
 {
     [Fact]

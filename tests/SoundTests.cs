@@ -6,7 +6,7 @@ using Unity.Components.SoundsManager;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the sound manager's channels, fades and chains through the scripts that play sounds.
+// The sound manager's channels, fades and chains through the scripts that play sounds.
 public class SoundTests
 {
     const string Voice = "Intro";

@@ -6,7 +6,7 @@ using App.Models;
 using Newtonsoft.Json;
 using Xunit;
 
-// Issue 2's first tests and job 19: static data, the Model's state events and the settings' bools.
+// Static data, the Model's state events and the settings' bools.
 public class StaticDataTests
 {
     static StaticData Shipped()

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Utils.Splines;
 using Xunit;
 
-// Jobs 11 and 13: enemies that split and die to bullets, and an opened node pulling enemies in.
+// Enemies that split and die to bullets, and an opened node pulling enemies in.
 public class TrackTests
 {
     [Fact]

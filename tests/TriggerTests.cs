@@ -5,7 +5,7 @@ using UnityEngine;
 using Utils;
 using Xunit;
 
-// Issue 10: the level triggers, each fired by a solid collider moved into its box.
+// The level triggers, each fired by a solid collider moved into its box.
 public class TriggerTests
 {
     static SphereCollider player;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using Text = UnityEngine.UI.Text;
 
-// Issue 10: the UI widgets and the small scripts, each in a scene of its own.
+// The UI widgets and the small scripts, each in a scene of its own.
 public class WidgetTests
 {
     static T Child<T>(string name, GameObject parent) where T : Component
