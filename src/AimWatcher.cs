@@ -32,9 +32,8 @@ public class AimWatcher : MonoBehaviour
         if (Physics.Raycast(ray, out hit, distance, Mask) && hit.collider != null && hit.collider.transform.gameObject.tag != BlockTag)
         {
             found = true;
-            // Despite its name this holds the distance to the hit object's origin, compared with
-            // MinDistance.
-            float angle = Vector3.Distance(transform.position, hit.collider.transform.position); 
+            // The distance to the hit object's origin, compared with MinDistance.
+            float targetDistance = Vector3.Distance(transform.position, hit.collider.transform.position); 
             var target = hit.collider.gameObject.GetComponent<AimTrigger>();
             // Leaving a target deactivates it even if the new hit has no AimTrigger.
             if (target != _currentTarget && _currentTarget != null)
@@ -43,7 +42,7 @@ public class AimWatcher : MonoBehaviour
             }
 
             // Targets closer than MinDistance are not activated; MinDistance 0 disables the limit.
-            if (angle > MinDistance || MinDistance == 0)
+            if (targetDistance > MinDistance || MinDistance == 0)
             {
                 _currentTarget = target;
                 if (_currentTarget != null)

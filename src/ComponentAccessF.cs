@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ComponnetAccessF : MonoBehaviour {
+public class ComponentAccessF : MonoBehaviour {
 	public Hoge h { get; set; }
 
 	public void 

@@ -162,7 +162,7 @@ public class WidgetTests
         var particles = World.Add<ParticleSystem>("Particles");
         var g1 = World.Add<ComponentAccessG1>("G1");
         World.Add<ComponentAccessG2>("G2");
-        var f = World.Add<ComponnetAccessF>("F");
+        var f = World.Add<ComponentAccessF>("F");
         var e = World.Add<ComponentAccessE>("E");
         var d = World.Add<ComponentAccessD>("D");
         EngineHost.Step();
