@@ -12,11 +12,11 @@ public class GraphBuilder : MonoBehaviour
     public List<GraphNode> Nodes;
 
     private Unity.Components.Pathfinding.Graph _graph;
-    private GraphNode pr;
+    private GraphNode _lastOpened;
 
-    private List<GraphTraveller> _en;
-    private Dictionary<Transform, Vector3> d = new Dictionary<Transform, Vector3>();
-    private int ec = -1;
+    private List<GraphTraveller> _enemies;
+    private Dictionary<Transform, Vector3> _pulledEnemies = new Dictionary<Transform, Vector3>();
+    private int _pullCount = -1;
 
     /// <summary>
     /// Renames children to "Node0", "Node1"... in sibling order and links only open nodes to open
@@ -63,15 +63,15 @@ public class GraphBuilder : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs when a player gaze opens a node; a repeat call for the same node as pr is ignored.
+    /// Runs when a player gaze opens a node; a repeat call for the same node as _lastOpened is ignored.
     /// </summary>
     void OnOpened(GraphNode node)
     {
         node.OnOpened -= OnOpened;
-        if (pr == node)
+        if (_lastOpened == node)
             return;
 
-        pr = node;
+        _lastOpened = node;
         foreach (var n in Nodes)
         {
             if (n.Open)
@@ -88,49 +88,49 @@ public class GraphBuilder : MonoBehaviour
         // The arcs added just above go into the old graph, which this rebuild replaces.
         RebuildGraph();
 
-        // The enemy list is taken once, on the first opened node; ec is a quarter of it, rounded
+        // The enemy list is taken once, on the first opened node; _pullCount is a quarter of it, rounded
         // down, e.g. 10 enemies give 2.
-        if (_en == null)
+        if (_enemies == null)
         {
-            var temp = FindObjectsOfType<GraphTraveller>();
+            var travellers = FindObjectsOfType<GraphTraveller>();
            
 
-            _en = new List<GraphTraveller>();
-            foreach (GraphTraveller t in temp)
+            _enemies = new List<GraphTraveller>();
+            foreach (GraphTraveller t in travellers)
                 if (t.Enemy)
-                    _en.Add(t);
+                    _enemies.Add(t);
 
-            ec = _en.Count / 4;
+            _pullCount = _enemies.Count / 4;
 
         }
 
 
         // Removing index i shifts the list, so this takes every other remaining enemy, and the
         // bound is re-read from the shrinking Count each pass.
-        for (int i = 0; i < Mathf.Min(ec, _en.Count); i++)
+        for (int i = 0; i < Mathf.Min(_pullCount, _enemies.Count); i++)
         {
-            var x = _en[i];
-            _en.Remove(x);
-            d.Add(x.transform, node.transform.position);
-            // Destroys only the GraphTraveller component; the transform stays in d and Update
-            // pulls it into the node before destroying its GameObject.
-            Destroy(x);
+            var enemy = _enemies[i];
+            _enemies.Remove(enemy);
+            _pulledEnemies.Add(enemy.transform, node.transform.position);
+            // Destroys only the GraphTraveller component; the transform stays in _pulledEnemies
+            // and Update pulls it into the node before destroying its GameObject.
+            Destroy(enemy);
         }
 
         Debug.Log(node.name);
-        Debug.Log(_en.Count);
+        Debug.Log(_enemies.Count);
     }
 
     /// <summary>
-    /// The last opened node wins once, then pr is cleared; the loop never ends if no node is open.
+    /// The last opened node wins once, then _lastOpened is cleared; the loop never ends if no node is open.
     /// </summary>
     public GraphNode GetRandomNode()
     {
         var result = Nodes[Random.Range(0, Nodes.Count)];
-        if (pr != null)
+        if (_lastOpened != null)
         {
-            result = pr;
-            pr = null;
+            result = _lastOpened;
+            _lastOpened = null;
 
         }
         while (!result.Open)
@@ -169,10 +169,10 @@ public class GraphBuilder : MonoBehaviour
 
     void Update()
     {
-        // Removal happens after the loop, because removing from d while enumerating it would
-        // throw.
+        // Removal happens after the loop, because removing from _pulledEnemies while enumerating
+        // it would throw.
         var dead = new List<Transform>();
-        foreach (var item in d)
+        foreach (var item in _pulledEnemies)
         {
             // Moves at 200 units per second; exact equality holds once MoveTowards lands on the
             // target.
@@ -180,10 +180,10 @@ public class GraphBuilder : MonoBehaviour
             if (item.Key.position == item.Value)
                 dead.Add(item.Key);
         }
-        foreach (Transform dt in dead)
+        foreach (Transform pulled in dead)
         {
-            d.Remove(dt);
-            Destroy(dt.gameObject);
+            _pulledEnemies.Remove(pulled);
+            Destroy(pulled.gameObject);
         }
     }
 
