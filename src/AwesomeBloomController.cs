@@ -12,8 +12,8 @@ public class AwesomeBloomController : MonoBehaviour
     /// Static materials are shared by every instance of this component and built lazily from the
     /// first instance's shader fields.
     /// </summary>
-    private static Material m_Material2;
-    private static Material m_MaterialF;
+    private static Material m_BlurMaterial;
+    private static Material m_CombineMaterial;
 
     [Range(0.1f, 0.9f)]
     public float RTScale = 0.25f;
@@ -39,29 +39,29 @@ public class AwesomeBloomController : MonoBehaviour
         }
     }
 
-    protected Material material2
+    protected Material blurMaterial
     {
         get
         {
-            if (m_Material2 == null)
+            if (m_BlurMaterial == null)
             {
-                m_Material2 = new Material(blurShader);
-                m_Material2.hideFlags = HideFlags.DontSave;
+                m_BlurMaterial = new Material(blurShader);
+                m_BlurMaterial.hideFlags = HideFlags.DontSave;
             }
-            return m_Material2;
+            return m_BlurMaterial;
         }
     }
 
-    protected Material materialf
+    protected Material combineMaterial
     {
         get
         {
-            if (m_MaterialF == null)
+            if (m_CombineMaterial == null)
             {
-                m_MaterialF = new Material(combineShader);
-                m_MaterialF.hideFlags = HideFlags.DontSave;
+                m_CombineMaterial = new Material(combineShader);
+                m_CombineMaterial.hideFlags = HideFlags.DontSave;
             }
-            return m_MaterialF;
+            return m_CombineMaterial;
         }
     }
 
@@ -74,13 +74,13 @@ public class AwesomeBloomController : MonoBehaviour
         {
             DestroyImmediate(m_Material);
         }
-        if (m_Material2)
+        if (m_BlurMaterial)
         {
-            DestroyImmediate(m_Material2);
+            DestroyImmediate(m_BlurMaterial);
         }
-        if (m_MaterialF)
+        if (m_CombineMaterial)
         {
-            DestroyImmediate(m_MaterialF);
+            DestroyImmediate(m_CombineMaterial);
         }
     }
 
@@ -103,8 +103,8 @@ public class AwesomeBloomController : MonoBehaviour
     {
         // The four taps sit at ±offset, and _Spread is pushed again on every pass.
         float offset = 0f;
-        material2.SetFloat("_Spread", spread);
-        Graphics.BlitMultiTap(source, dest, material2,
+        blurMaterial.SetFloat("_Spread", spread);
+        Graphics.BlitMultiTap(source, dest, blurMaterial,
             new Vector2(-offset, -offset),
             new Vector2(-offset, offset),
             new Vector2(offset, offset),
@@ -140,11 +140,11 @@ public class AwesomeBloomController : MonoBehaviour
             buffer = blurred;
         }
 
-        materialf.SetFloat("_Strength", strength);
-        materialf.SetTexture("_MainTex", buffer);
-        materialf.SetTexture("_BackTex", source);
+        combineMaterial.SetFloat("_Strength", strength);
+        combineMaterial.SetTexture("_MainTex", buffer);
+        combineMaterial.SetTexture("_BackTex", source);
         // The buffer is released only after this Blit, which reads it as the bloom source.
-        Graphics.Blit(buffer, destination, materialf);
+        Graphics.Blit(buffer, destination, combineMaterial);
         RenderTexture.ReleaseTemporary(buffer);
     }
 }

@@ -49,45 +49,45 @@ public class RaysController : MonoBehaviour
         }
     }
 
-    static Material m_Material2 = null;
-    protected Material material2
+    static Material m_RadialBlurMaterial = null;
+    protected Material radialBlurMaterial
     {
         get
         {
-            if (m_Material2 == null)
+            if (m_RadialBlurMaterial == null)
             {
-                m_Material2 = new Material(radialBlurShader);
-                m_Material2.hideFlags = HideFlags.DontSave;
+                m_RadialBlurMaterial = new Material(radialBlurShader);
+                m_RadialBlurMaterial.hideFlags = HideFlags.DontSave;
             }
-            return m_Material2;
+            return m_RadialBlurMaterial;
         }
     }
 
-    static Material m_MaterialBlur = null;
-    protected Material materialblur
+    static Material m_BlurMaterial = null;
+    protected Material blurMaterial
     {
         get
         {
-            if (m_MaterialBlur == null)
+            if (m_BlurMaterial == null)
             {
-                m_MaterialBlur = new Material(blurShader);
-                m_MaterialBlur.hideFlags = HideFlags.DontSave;
+                m_BlurMaterial = new Material(blurShader);
+                m_BlurMaterial.hideFlags = HideFlags.DontSave;
             }
-            return m_MaterialBlur;
+            return m_BlurMaterial;
         }
     }
 
-    static Material m_MaterialF = null;
-    protected Material materialf
+    static Material m_CombineMaterial = null;
+    protected Material combineMaterial
     {
         get
         {
-            if (m_MaterialF == null)
+            if (m_CombineMaterial == null)
             {
-                m_MaterialF = new Material(combineShader);
-                m_MaterialF.hideFlags = HideFlags.DontSave;
+                m_CombineMaterial = new Material(combineShader);
+                m_CombineMaterial.hideFlags = HideFlags.DontSave;
             }
-            return m_MaterialF;
+            return m_CombineMaterial;
         }
     }
 
@@ -101,18 +101,18 @@ public class RaysController : MonoBehaviour
         {
             DestroyImmediate(m_Material);
         }
-        if (m_Material2)
+        if (m_RadialBlurMaterial)
         {
-            DestroyImmediate(m_Material2);
+            DestroyImmediate(m_RadialBlurMaterial);
         }
-        if (m_MaterialBlur)
+        if (m_BlurMaterial)
         {
-            DestroyImmediate(m_MaterialBlur);
+            DestroyImmediate(m_BlurMaterial);
         }
 
-        if (m_MaterialF)
+        if (m_CombineMaterial)
         {
-            DestroyImmediate(m_MaterialF);
+            DestroyImmediate(m_CombineMaterial);
         }
     }
 
@@ -191,7 +191,7 @@ public class RaysController : MonoBehaviour
     void RadialSample2(RenderTexture source, RenderTexture dest)
     {
         float off = 0;
-        Graphics.BlitMultiTap(source, dest, material2,
+        Graphics.BlitMultiTap(source, dest, radialBlurMaterial,
         new Vector2(-off, -off),
         new Vector2(-off, off),
         new Vector2(off, off),
@@ -251,7 +251,7 @@ public class RaysController : MonoBehaviour
             RenderTexture mask3 = RenderTexture.GetTemporary(rtW, rtH, 0);
             mask3.wrapMode = TextureWrapMode.Clamp;
 
-            FourTapCone(mask, mask3, materialblur);
+            FourTapCone(mask, mask3, blurMaterial);
             RenderTexture.ReleaseTemporary(mask);
             mask = mask3;
 
@@ -260,13 +260,13 @@ public class RaysController : MonoBehaviour
 
         // Radial blur centre uses the same viewport point as the mask, so rays start at the marked
         // object.
-        material2.SetFloat("_BlurLen", blurLength);
-        material2.SetFloat("_CurX", curX);
-        material2.SetFloat("_CurY", curY);
-        material2.SetFloat("_Step1Inc", step1);
-        material2.SetFloat("_Step2Inc", step2);
-        material2.SetFloat("_Step3Inc", step3);
-        material2.SetFloat("_Step4Inc", step4);
+        radialBlurMaterial.SetFloat("_BlurLen", blurLength);
+        radialBlurMaterial.SetFloat("_CurX", curX);
+        radialBlurMaterial.SetFloat("_CurY", curY);
+        radialBlurMaterial.SetFloat("_Step1Inc", step1);
+        radialBlurMaterial.SetFloat("_Step2Inc", step2);
+        radialBlurMaterial.SetFloat("_Step3Inc", step3);
+        radialBlurMaterial.SetFloat("_Step4Inc", step4);
         
         RadialSample2(mask, mask2);
 
@@ -284,15 +284,15 @@ public class RaysController : MonoBehaviour
 
         
 
-        materialf.SetTexture("_MainTex", mask2);
-        materialf.SetTexture("_BackTex", source);
-        materialf.SetFloat("_Intensity", intensity);
+        combineMaterial.SetTexture("_MainTex", mask2);
+        combineMaterial.SetTexture("_BackTex", source);
+        combineMaterial.SetFloat("_Intensity", intensity);
         // Strength is floored at 0.6, so lower inspector values have no further effect.
-        materialf.SetFloat("_Strength", Mathf.Max(0.6f,strength));
+        combineMaterial.SetFloat("_Strength", Mathf.Max(0.6f,strength));
 
         
 
-        Graphics.Blit(mask2, destination, materialf);
+        Graphics.Blit(mask2, destination, combineMaterial);
 
 
         

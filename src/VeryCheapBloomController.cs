@@ -26,20 +26,20 @@ public class VeryCheapBloomController : MonoBehaviour
 		}
 	}
 	
-	private Material m_Material2;
-	protected Material material2
+	private Material m_BlendMaterial;
+	protected Material blendMaterial
 	{
 		get
 		{
-			if (m_Material2 == null)
+			if (m_BlendMaterial == null)
 			{
-				m_Material2 = new Material(blendShader);
-				m_Material2.hideFlags = HideFlags.DontSave;
+				m_BlendMaterial = new Material(blendShader);
+				m_BlendMaterial.hideFlags = HideFlags.DontSave;
 				// Binds m_tempRT only when the material is first built; if the target is recreated
 				// later this binding is stale.
-				m_Material2.SetTexture("_MainTex", m_tempRT);
+				m_BlendMaterial.SetTexture("_MainTex", m_tempRT);
 			}
-			return m_Material2;
+			return m_BlendMaterial;
 		}
 	}
 	
@@ -49,9 +49,9 @@ public class VeryCheapBloomController : MonoBehaviour
 		{
 			DestroyImmediate(m_Material);
 		}
-		if (m_Material2)
+		if (m_BlendMaterial)
 		{
-			DestroyImmediate( m_Material2 );
+			DestroyImmediate( m_BlendMaterial );
 		}
 		if( m_tempRT )
 		{
@@ -111,10 +111,10 @@ public class VeryCheapBloomController : MonoBehaviour
 
 		DownSample4x (source, m_tempRT);
 
-		material2.SetTexture( "_BackTex", source );
+		blendMaterial.SetTexture( "_BackTex", source );
 		// The small target is the blit source and the full frame is passed as _BackTex for the
 		// blend.
-		Graphics.Blit( m_tempRT, destination, material2 );
+		Graphics.Blit( m_tempRT, destination, blendMaterial );
 	}
 	
 }

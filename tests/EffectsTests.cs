@@ -33,14 +33,14 @@ public class EffectsTests
         grain.tile = 3;
         EngineHost.Step();
 
-        Assert.Equal(2f, Mat(awesome, "material2").GetFloat("_Spread"));
-        var combine = Mat(awesome, "materialf");
+        Assert.Equal(2f, Mat(awesome, "blurMaterial").GetFloat("_Spread"));
+        var combine = Mat(awesome, "combineMaterial");
         Assert.Equal(4f, combine.GetFloat("_Strength"));
         // The bloom is blurred at a quarter of the 1280x720 frame and laid over the frame itself.
         Assert.Equal(320, combine.mainTexture.width);
         Assert.Equal(1280, combine.GetTexture("_BackTex").width);
         Assert.Equal(1.5f, Mat(cheap, "material").GetFloat("_Mul"));
-        Assert.Equal(180, Mat(cheap, "material2").mainTexture.height);
+        Assert.Equal(180, Mat(cheap, "blendMaterial").mainTexture.height);
         var grainMat = Mat(grain, "material");
         Assert.Equal(3f, grainMat.GetFloat("_Tile"));
         Assert.Same(grain.grainTexture, grainMat.GetTexture("_GrainTex"));
@@ -61,12 +61,12 @@ public class EffectsTests
         EngineHost.Step();
 
         // 60 degrees of view at 16:9, 10 ahead: x 0.5 + 3 / (2 * 10 tan 30 * 16/9), y 0.5 + 2 / (2 * 10 tan 30).
-        foreach (var m in new[] { Mat(rays, "material"), Mat(rays, "material2") })
+        foreach (var m in new[] { Mat(rays, "material"), Mat(rays, "radialBlurMaterial") })
         {
             Assert.Equal(0.6461f, m.GetFloat("_CurX"), 3);
             Assert.Equal(0.6732f, m.GetFloat("_CurY"), 3);
         }
-        Assert.Equal(0.6f, Mat(rays, "materialf").GetFloat("_Strength"));
+        Assert.Equal(0.6f, Mat(rays, "combineMaterial").GetFloat("_Strength"));
     }
 
     [Fact]
