@@ -50,9 +50,9 @@ public class OutlineEffect : MonoBehaviour
 			OutlineEffect._layerMap.Add(transform.gameObject, transform.gameObject.layer);
 		}
 		transform.gameObject.layer = layer;
-		foreach (Transform transform2 in transform)
+		foreach (Transform child in transform)
 		{
-			OutlineEffect.SetLayerRecursively(transform2, layer);
+			OutlineEffect.SetLayerRecursively(child, layer);
 		}
 	}
 
@@ -62,9 +62,9 @@ public class OutlineEffect : MonoBehaviour
 		{
 			transform.gameObject.layer = OutlineEffect._layerMap[transform.gameObject];
 		}
-		foreach (Transform transform2 in transform)
+		foreach (Transform child in transform)
 		{
-			OutlineEffect.RestoreLayerRecursively(transform2);
+			OutlineEffect.RestoreLayerRecursively(child);
 		}
 	}
 
@@ -94,19 +94,19 @@ public class OutlineEffect : MonoBehaviour
 		this._effectObject.transform.rotation = base.transform.rotation;
 		this._effectCamera.CopyFrom(base.GetComponent<Camera>());
 		this._effectCamera.backgroundColor = Color.clear;
-		// 512 is 1 << 9, so only layer 9 is drawn.
-		this._effectCamera.cullingMask = 512;
-		RenderTexture temporary = RenderTexture.GetTemporary(Screen.width, Screen.height, 16);
+		// Only layer 9 is drawn.
+		this._effectCamera.cullingMask = 1 << LAYER;
+		RenderTexture mask = RenderTexture.GetTemporary(Screen.width, Screen.height, 16);
 		if (OutlineEffect._outlinedObject != null)
 		{
-			OutlineEffect.SetLayerRecursively(OutlineEffect._outlinedObject.transform, 9);
+			OutlineEffect.SetLayerRecursively(OutlineEffect._outlinedObject.transform, LAYER);
 		}
 		try
 		{
-			this._effectCamera.targetTexture = temporary;
+			this._effectCamera.targetTexture = mask;
 			this._effectCamera.Render();
-			this._applyMat.SetTexture("_AlphaTex", temporary);
-			this._applyMat.SetFloat("_OutlineWidth", (float)this.OutlineWidth);
+			this._applyMat.SetTexture("_AlphaTex", mask);
+			this._applyMat.SetFloat("_OutlineWidth", this.OutlineWidth);
 			this._applyMat.color = this.OutlineColor;
 			Graphics.Blit(source, destination, this._applyMat);
 		}
@@ -118,6 +118,6 @@ public class OutlineEffect : MonoBehaviour
 				OutlineEffect.RestoreLayerRecursively(OutlineEffect._outlinedObject.transform);
 			}
 		}
-		RenderTexture.ReleaseTemporary(temporary);
+		RenderTexture.ReleaseTemporary(mask);
 	}
 }
