@@ -17,7 +17,7 @@ namespace Utils.Splines
 
         void AddPoint();
 
-        void AddPoint(Vector3 pisition);
+        void AddPoint(Vector3 position);
 
         void RemovePoint(int index);
 

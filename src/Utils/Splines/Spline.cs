@@ -106,10 +106,10 @@ namespace Utils.Splines
             UpdateCurve();
         }
 
-        public void AddPoint(Vector3 pisition)
+        public void AddPoint(Vector3 position)
         {
             var newPoint = CreateSplineNodeTransform();
-            newPoint.position = pisition;
+            newPoint.position = position;
 
             UpdateCurve();
         }
@@ -139,7 +139,7 @@ namespace Utils.Splines
         {
             // Destroyed nodes compare equal to null in Unity, so the list is reloaded before their
             // positions are read.
-            IsSplineNeedToUpdate();
+            UpdateCurveIfNodeDestroyed();
 
             _cache.Clear();
             // With fewer than two nodes the cache is left empty.
@@ -204,7 +204,7 @@ namespace Utils.Splines
             return go.transform;
         }
 
-        private void IsSplineNeedToUpdate()
+        private void UpdateCurveIfNodeDestroyed()
         {
             foreach (var node in _nodes)
             {
@@ -350,18 +350,17 @@ namespace Utils.Splines
         }
 
         /// <summary>
-        /// arrayLendth is the last valid index, not the length. It wraps by one lap only: with 3,
-        /// index -1 gives 3, 4 gives 0 and 5 gives 1.
+        /// Wraps by one lap only: with lastIndex 3, index -1 gives 3, 4 gives 0 and 5 gives 1.
         /// </summary>
-        private int GetCycledIndex(int index, int arrayLendth)
+        private int GetCycledIndex(int index, int lastIndex)
         {
             if (index < 0)
             {
-                return arrayLendth - Mathf.Abs(index) + 1;
+                return lastIndex - Mathf.Abs(index) + 1;
             }
-            else if (index > arrayLendth)
+            else if (index > lastIndex)
             {
-                return index - arrayLendth - 1;
+                return index - lastIndex - 1;
             }
 
             return index;
@@ -371,18 +370,18 @@ namespace Utils.Splines
         {
             // Division + 1 samples cover t from 0 to 1 inclusive, so neighbouring segments repeat
             // their shared node. Division 16 gives step 0.0625 and 17 points.
-            SplinePointData[] Points = new SplinePointData[_division + 1];
+            SplinePointData[] points = new SplinePointData[_division + 1];
 
             float step = 1.0f / _division;
             float t = 0f;
 
-            for (int i = 0; i < Points.Length; i++)
+            for (int i = 0; i < points.Length; i++)
             {
-                Points[i] = CalculateHermitePointData(t, p0, p1, p2, p3, segmentType);
+                points[i] = CalculateHermitePointData(t, p0, p1, p2, p3, segmentType);
                 t += step;
             }
 
-            return Points;
+            return points;
         }
 
         private SplinePointData CalculateHermitePointData(float t, Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, SplineSegmentType segmentType)
