@@ -57,7 +57,7 @@ public class BulletsView : MonoBehaviour
 		Sound.PlayUI("UI/Oculus_NanoShot");
 
 		for (int i = 0; i < MinBulletsPerShot; i++) {
-			GameObject clone = (GameObject)Instantiate(Bullet);
+			GameObject clone = Instantiate(Bullet);
 			// Spawns with a random offset around the spawn point, restricted by the (1,1,0) mask,
 			// so bullets spread in X and Y only.
 			clone.transform.position = SpawnPoint.transform.position + UnityUtils.GetRandomVector3(10f, new Vector3(1f, 1f, 0f));
@@ -83,7 +83,7 @@ public class BulletsView : MonoBehaviour
 	public void DrawCharge (Transform from, Transform to, Action<Transform> OnFxFinished)
 	{
 		for (int i = 0; i < MinChargesPerShot; i++) {
-			GameObject clone = (GameObject)Instantiate(Charge);
+			GameObject clone = Instantiate(Charge);
 			clone.transform.position = from.position + UnityUtils.GetRandomVector3(30f, new Vector3(1f, 1f, 0f));
 			clone.transform.rotation = Quaternion.LookRotation(Vector3.Normalize(to.position - clone.transform.position));
 			clone.transform.parent = _base;

@@ -81,7 +81,7 @@ public class GraphTraveller : MonoBehaviour
         {
             for (int i = 0; i < Clones; i++)
             {
-                var go = Instantiate(gameObject) as GameObject;
+                var go = Instantiate(gameObject);
                 go.transform.parent = transform.parent;
             }
         }

@@ -23,7 +23,7 @@ public class InfoWidgetView : MonoBehaviour
 	IEnumerator Start ()
 	{
 		// Adds up to 1% random jitter. For example, 86000000000 gains between 0 and 860000000.
-		SecondValue += ((ulong)(UnityEngine.Random.value * (float)(SecondValue / 100ul)));
+		SecondValue += ((ulong)(UnityEngine.Random.value * (SecondValue / 100ul)));
 
 		Image.enabled = false;
 

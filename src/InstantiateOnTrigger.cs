@@ -35,7 +35,7 @@ public class InstantiateOnTrigger : MonoBehaviour
             {
                 if (o != null)
                 {
-                    var created = Instantiate(o) as GameObject;
+                    var created = Instantiate(o);
                     Log.Debug("'{0}' created by trigger", created.name);
                 }
             }

@@ -42,6 +42,6 @@ public class MaterialsTimeSetter : MonoBehaviour
 
     public float Frac(float value)
     {
-        return (float)(value - (float)Math.Truncate((float)value));
+        return value - (float)Math.Truncate(value);
     }
 }
