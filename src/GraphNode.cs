@@ -84,9 +84,8 @@ public class GraphNode : MonoBehaviour
 
     void UpdateView()
     {
-        var prg = Progress;
         _progress.gameObject.SetActive(_isActivation);
-        _progress.fillAmount = prg;
+        _progress.fillAmount = Progress;
     }
 
     void Update()

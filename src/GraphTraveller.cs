@@ -53,8 +53,7 @@ public class GraphTraveller : MonoBehaviour
 
         // Keeps the object Radius units from center along the rotated back axis.
         var direction = rot * new Vector3(0, 0, -Radius);
-        var position = direction + center;
-        transform.position = position;
+        transform.position = direction + center;
     }
 
     Node[] _path = null;

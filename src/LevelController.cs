@@ -87,12 +87,10 @@ public class LevelController : MonoBehaviour
 
         if (TimerLabel != null)
         {
-            var aRed = Time.realtimeSinceStartup;
+            var time = Time.realtimeSinceStartup;
 
             // Shows minutes, seconds and hundredths since startup; 75.25 seconds reads 01:15:25.
-            var aCounterText = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(aRed / 60), Mathf.FloorToInt(aRed % 60), (int)((aRed - (int)aRed) * 100));
-
-            TimerLabel.text = aCounterText;
+            TimerLabel.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(time / 60), Mathf.FloorToInt(time % 60), (int)((time - (int)time) * 100));
         }
 
         #endregion

@@ -72,7 +72,6 @@ public class TargetMover : MonoBehaviour
 			transform.rotation = rot;
 		}
 		// The target sits Radius units behind the rotated forward from the centre.
-		var pos = rot * new Vector3 (0f, 0f, -Radius) + center;
-		transform.position = pos;
+		transform.position = rot * new Vector3 (0f, 0f, -Radius) + center;
 	}
 }

@@ -33,8 +33,7 @@ namespace Utils {
         public static T GetComponentByTag<T>(string tag) where T: MonoBehaviour {
             GameObject obj = GameObject.FindGameObjectWithTag(tag);
             if (obj != null) {
-                T c = obj.GetComponent<T>();
-                return c;
+                return obj.GetComponent<T>();
             } 
             return null;
         }
@@ -46,8 +45,7 @@ namespace Utils {
         public static T GetComponentByName<T>(string name) where T: MonoBehaviour {
             GameObject obj = GameObject.Find(name);
             if (obj != null) {
-                T c = obj.GetComponent<T>();
-                return c;
+                return obj.GetComponent<T>();
             } 
             return null;
         }

@@ -16,12 +16,12 @@ namespace Unity.Components.SoundsManager.Chains
 		{
 			if(ended != null)
 			{
-				Fade f = Fade.Create(ended, FadeType.Out, changeDuration, true);
+				Fade.Create(ended, FadeType.Out, changeDuration, true);
 			}
 
 			if(started != null)
 			{
-				Fade fin = Fade.Create(started, FadeType.In, changeDuration, false);
+				Fade.Create(started, FadeType.In, changeDuration, false);
 			}
 		}
 	}
