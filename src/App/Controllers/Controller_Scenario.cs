@@ -140,7 +140,7 @@ namespace App.Controllers
             // rest of the scenario.
             _gameplay.EnableWatchers();
 
-            var music = SoundsManager.Sound.PlayChain("Oculus_Menu", 0.8f);
+            var music = SoundsManager.Sound.PlayChain("Oculus_Menu", SoundConfig.FadeIn);
 
             _model.UpdateState(ScenarioState.StartMenu);
 
@@ -184,7 +184,7 @@ namespace App.Controllers
                 // A failing fade is only logged so the scenario still reaches gameplay.
                 try
                 {
-                    music.FadeOutAndDestroy(0.8f);
+                    music.FadeOutAndDestroy(SoundConfig.FadeOut);
                     music = null;
                 }
                 catch (Exception e)
@@ -201,7 +201,7 @@ namespace App.Controllers
             yield return StartCoroutine(_gameplay.WaitForGameplayStart());
             yield return StartCoroutine(_dialogs.InterruptOptionalDialogs());
 
-            music = SoundsManager.Sound.PlayChain("GameplayMusic", 0.8f);
+            music = SoundsManager.Sound.PlayChain("GameplayMusic", SoundConfig.FadeIn);
 
             _model.UpdateState(ScenarioState.Gameplay);
 
@@ -211,7 +211,7 @@ namespace App.Controllers
             yield return StartCoroutine(_dialogs.InterruptOptionalDialogs());
 
             if (music != null)
-                music.FadeOutAndDestroy(2);
+                music.FadeOutAndDestroy(SoundConfig.LongFadeOut);
 
             _model.UpdateState(ScenarioState.MovingToExit);
 

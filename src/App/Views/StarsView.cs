@@ -54,7 +54,7 @@ namespace App.Views
 		{
 			yield return new WaitForSeconds(TimeOffset);
 			// Out-of-range counts are clamped to 0–5, the number of star images.
-			var fixedStarsCount = Mathf.Clamp(starsCount, 0, 5);
+			var fixedStarsCount = Mathf.Clamp(starsCount, 0, _stars.Length);
 
 			_noStars.enabled = true;
 			for (int i = 0; i < _stars.Length; i++)

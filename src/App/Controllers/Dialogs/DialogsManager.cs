@@ -61,7 +61,7 @@ namespace App.Controllers.Dialogs {
         /// </summary>
         public void BreakCurrentDialogs() {
             if (_clip != null) {
-                _clip.FadeOut(0.8f);
+                _clip.FadeOut(SoundConfig.FadeOut);
             }
             _model.CurrentDialog = null;
             _break = true;
