@@ -79,7 +79,7 @@ public class LevelController : MonoBehaviour
         // A fresh enemy is spawned only when none are alive and SpawnTimeout seconds have passed.
         if (_enemies.Count == 0 && Time.realtimeSinceStartup > (_lastSpawnTime + SpawnTimeout))
         {
-            Instantiate(null);
+            SpawnEnemy(null);
             _lastSpawnTime = Time.realtimeSinceStartup;
         }
 
@@ -97,7 +97,7 @@ public class LevelController : MonoBehaviour
     }
 
 
-    private EnemyController Instantiate(EnemyController parent)
+    private EnemyController SpawnEnemy(EnemyController parent)
     {
         // At the limit nothing spawns and null is returned, so splits stop quietly.
         if (_enemies.Count >= EnemiesLimit)
@@ -154,7 +154,7 @@ public class LevelController : MonoBehaviour
 
     public EnemyController CreateEnemy(EnemyController parent)
     {
-        return Instantiate(parent);
+        return SpawnEnemy(parent);
     }
 
     public void RemoveEnemy(EnemyController sender)
