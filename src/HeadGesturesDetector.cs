@@ -37,7 +37,7 @@ public class HeadGesturesDetector : MonoBehaviour
 	[Range(0f, 45)]
 	public float MaxHAngle = 10f;
 	public AimTrigger NodZoneTrigger;
-	private float _freq = 0.1f;
+	private float _snapshotInterval = 0.1f;
 
 
 	private bool _gestureDetected;
@@ -87,8 +87,8 @@ public class HeadGesturesDetector : MonoBehaviour
 		{
 			TestMode = false;
 		}
-		// Window size in samples, e.g. Duration 1 and _freq 0.1 give 10.
-		_limit = Mathf.CeilToInt (Duration / _freq);
+		// Window size in samples, e.g. Duration 1 and _snapshotInterval 0.1 give 10.
+		_limit = Mathf.CeilToInt (Duration / _snapshotInterval);
 		if (TestMode) 
 		{
 			StartDetection();
@@ -118,7 +118,7 @@ public class HeadGesturesDetector : MonoBehaviour
 		{
 			return;
 		}
-		if (Time.realtimeSinceStartup - _lastSnapshotTime > _freq) 
+		if (Time.realtimeSinceStartup - _lastSnapshotTime > _snapshotInterval) 
 		{
 			// Null snapshots are stored too; CheckGestures skips windows whose first, middle or
 			// last entry is null.
@@ -146,11 +146,11 @@ public class HeadGesturesDetector : MonoBehaviour
 		}
 		_lastGestures = HeadGesture.None;
 		_gestureDetected = false;
-		var p = 2;
+		var decimals = 2;
 
-		var start =  (float)Math.Round (keys [0].Angle, p);
-		var mid = (float)Math.Round(keys [keys.Count/2].Angle, p);
-		var end = (float)Math.Round (keys [keys.Count - 1].Angle, p);
+		var start =  (float)Math.Round (keys [0].Angle, decimals);
+		var mid = (float)Math.Round(keys [keys.Count/2].Angle, decimals);
+		var end = (float)Math.Round (keys [keys.Count - 1].Angle, decimals);
 		var starth = keys[0].HAngle;
 		var midh = keys[keys.Count/2].HAngle;
 		var endh = keys[keys.Count-1].HAngle;

@@ -7,11 +7,11 @@ public class PlayerTimeReporter : ActiveComponent
     [Bind("__Player__")]
     Animator _anim;
 
-    const float FREQUENCY = .5f;
+    const float REPORT_INTERVAL = .5f;
     /// <summary>
-    /// Starting _lastTime at FREQUENCY skips reporting during the first half second.
+    /// Starting _lastTime at REPORT_INTERVAL skips reporting during the first half second.
     /// </summary>
-    float _time, _lastTime = FREQUENCY;
+    float _time, _lastTime = REPORT_INTERVAL;
 
 
     protected override void OnInit()
@@ -27,7 +27,7 @@ public class PlayerTimeReporter : ActiveComponent
             // Throttles model updates to roughly one every 0.5 s of animator time.
             if(_time > _lastTime)
             {
-                _lastTime = _time + FREQUENCY;
+                _lastTime = _time + REPORT_INTERVAL;
                 _model.PlayerTime = _time;
             }
         }
