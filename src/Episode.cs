@@ -71,15 +71,15 @@ public class Episode : MonoBehaviour
 				pos = SpawnPoint.transform.position;
 			}
 
-			var go = Instantiate (NextEpisode, pos, rotation) as Episode;
-			go.Init ();
+			var episode = Instantiate (NextEpisode, pos, rotation) as Episode;
+			episode.Init ();
 			if (AutoDestroy) 
 			{
 				// Destroyed only after instantiation, so the spawn pose is read while this object
 				// still exists.
 				Destroy (this.gameObject);
 			}
-			return go;
+			return episode;
 		}
 		return null;
 	}

@@ -66,7 +66,7 @@ public class Program : MonoBehaviour
 
         Cardboard.SDK.Recenter();
 
-        var b3d = Unity.Components.SoundsManager.Sound.Base3DGameObject;
+        var base3DGameObject = Unity.Components.SoundsManager.Sound.Base3DGameObject;
         var baseGameObject = Unity.Components.SoundsManager.Sound.BaseGameObject;
 
         Unity.Components.SoundsManager.Sound.MusicVolume = Accessor.Config.MusicVolume;

@@ -18,7 +18,7 @@ namespace Utils {
         private static HeadGesturesDetector _detector;
         private static Controller _controller;
         private static View _view;
-        private static CameraController _cc;
+        private static CameraController _cameraController;
 
         public static Model Model;
 
@@ -165,10 +165,10 @@ namespace Utils {
         
         public static CameraController CameraController {
             get {
-                if (_cc == null) {
-                    _cc = FindOrCreate<CameraController>();
+                if (_cameraController == null) {
+                    _cameraController = FindOrCreate<CameraController>();
                 }
-                return _cc;
+                return _cameraController;
             }
         }
 

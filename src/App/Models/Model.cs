@@ -49,9 +49,9 @@ namespace App.Models
             if (State != state)
             {
                 Unity.Components.Logs.Log.Debug("model: state {0}->{1}", State, state);
-                var prst = State;
+                var previousState = State;
 				State = state;
-				Unity.Components.Events.EventHelper.Invoke(StateChanged, prst, state);
+				Unity.Components.Events.EventHelper.Invoke(StateChanged, previousState, state);
                 Update();
             }
 		}

@@ -20,7 +20,7 @@ namespace App.Stats {
         protected override void OnInit() {
 
             if (!_subscribed) {
-                NewEvent(string.Format("App:Start"), _model.LaunchIndex);
+                NewEvent("App:Start", _model.LaunchIndex);
             }
         }
 
@@ -38,23 +38,23 @@ namespace App.Stats {
         /// Sends an empty parameter dictionary rather than null.
         /// </summary>
         public static void NewEvent(string name) {
-            var dummy = new Dictionary<string, object>();
-            UnityEngine.Analytics.Analytics.CustomEvent(name, dummy);
+            var parameters = new Dictionary<string, object>();
+            UnityEngine.Analytics.Analytics.CustomEvent(name, parameters);
         }
 
         /// <summary>
         /// The number goes under the key "value"; the float overload uses the same key.
         /// </summary>
         public static void NewEvent(string name, int value) {
-            var dummy = new Dictionary<string, object>();
-            dummy.Add("value", value);
-			UnityEngine.Analytics.Analytics.CustomEvent(name, dummy);
+            var parameters = new Dictionary<string, object>();
+            parameters.Add("value", value);
+			UnityEngine.Analytics.Analytics.CustomEvent(name, parameters);
         }
 
         public static void NewEvent(string name, float value) {
-            var dummy = new Dictionary<string, object>();
-            dummy.Add("value", value);
-            UnityEngine.Analytics.Analytics.CustomEvent(name, dummy);
+            var parameters = new Dictionary<string, object>();
+            parameters.Add("value", value);
+            UnityEngine.Analytics.Analytics.CustomEvent(name, parameters);
         }
 
         /// <summary>
