@@ -63,7 +63,8 @@ public class GraphBuilder : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs when a player gaze opens a node; a repeat call for the same node as _lastOpened is ignored.
+    /// Runs when a player gaze opens a node; a repeat call for the same node as _lastOpened is
+    /// ignored.
     /// </summary>
     void OnOpened(GraphNode node)
     {
@@ -88,8 +89,8 @@ public class GraphBuilder : MonoBehaviour
         // The arcs added just above go into the old graph, which this rebuild replaces.
         RebuildGraph();
 
-        // The enemy list is taken once, on the first opened node; _pullCount is a quarter of it, rounded
-        // down, e.g. 10 enemies give 2.
+        // The enemy list is taken once, on the first opened node; _pullCount is a quarter of it,
+        // rounded down, e.g. 10 enemies give 2.
         if (_enemies == null)
         {
             var travellers = FindObjectsOfType<GraphTraveller>();
@@ -122,7 +123,8 @@ public class GraphBuilder : MonoBehaviour
     }
 
     /// <summary>
-    /// The last opened node wins once, then _lastOpened is cleared; the loop never ends if no node is open.
+    /// The last opened node wins once, then _lastOpened is cleared; the loop never ends if no node
+    /// is open.
     /// </summary>
     public GraphNode GetRandomNode()
     {
